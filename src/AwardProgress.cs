@@ -23,6 +23,18 @@ namespace UILibrary
     }
 
     /// <summary>
+    /// Award numbers, as CreateAwardData numbers the table, for the awards that are granted by
+    /// name.
+    /// </summary>
+    internal enum Awards_AwardNames
+    {
+        ChampionOfTheRaceTrack = 1,     // Speed Racer: win races
+        BombDefuser = 2,                // Bomb Squad: win bomb drops
+        ChampionBalloonPopper = 3,      // Sharp Shot: win balloon pops
+        MiracleBreaker = 12             // Safty Marshal: top two without crashing
+    }
+
+    /// <summary>
     /// Update walks these states in declaration order within one call, so one frame can pass
     /// through several states when their conditions are already met.
     /// </summary>
@@ -223,7 +235,7 @@ namespace UILibrary
                         BoxWidth += Line2;
                     }
 
-                    UISystem.SoundSystem.PlaySound( Sounds.AwardProgress );
+                    UISystem.SoundSystem.PlaySound( (int)Sounds.AwardProgress );
                 }
             }
 
@@ -267,7 +279,7 @@ namespace UILibrary
                     CurrentWidth = BoxWidth;
                     State = AwardState.Showing;
                     if (CurrentAward.Got)
-                        UISystem.SoundSystem.PlaySound( Sounds.AwardGot );
+                        UISystem.SoundSystem.PlaySound( (int)Sounds.AwardGot );
                     // Text stays three seconds measured from the end of growing, including its
                     // fade-in.
                     WaitTimer = 3.0f;

@@ -13,10 +13,11 @@ namespace UILibrary
             if (obj == null) throw new ArgumentException("Can't compare Player to null");
             PlayerInGameInfo plyr = obj as PlayerInGameInfo;
             if (plyr == null) throw new ArgumentException("Tried to compare a Player with a " + obj.GetType().Name);
+            // Equal scores compare as 0 in either direction, so the comparison stays consistent
+            // for ties; a sort may still order tied players arbitrarily.
+            if (this.Score == plyr.Score) return 0;
             if (UIHud.ReverseSort)
             {
-                // Equal scores never return 0, so ties compare as 1 both ways. A sort may order
-                // equal players arbitrarily, and the comparison is not symmetric for them.
                 if (this.Score < plyr.Score)
                     return -1;
                 else

@@ -35,9 +35,11 @@ namespace UILibrary
 
         public override bool Update(float TimePassed)
         {
+            // A sign-in change returns to the title screen, as the other wizard screens do.
             if (UISystem.SignInChanged)
             {
                 UISystem.Windows.Pop();
+                Callback(this.GUID, UIMessages.ExitToTitleRequested, 0, 0);
                 return false;
             }
 
@@ -96,7 +98,7 @@ namespace UILibrary
                 {
                     UISystem.CurrentPlayerData.EasyFly = false;
                     ThumbstickTimer = 0.05f;
-                    UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowSelected);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 }
             }
             if (!UISystem.CurrentPlayerData.EasyFly)
@@ -105,14 +107,14 @@ namespace UILibrary
                 {
                     UISystem.CurrentPlayerData.EasyFly =true;
                     ThumbstickTimer = 0.05f;
-                    UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowSelected);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 }
             }
             if (UISystem.InputSystem.APressed(Controller))
             {
                 FadeTimer = 1;
                 FadingOut = true;
-                UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowCanceled);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
             }
 
             if (UISystem.CurrentPlayerData.EasyFly) Background.ShowSecondImage = false;

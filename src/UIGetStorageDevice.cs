@@ -145,6 +145,7 @@ namespace UILibrary
 							"You need to be signed into a Gamertag to save your data.",
 							"Sign In", "Don't Save", SignInMessageBoxHandler);
 						UISystem.Windows.Push(Signin);
+						return false;
 					}
 				}
 				catch
@@ -155,6 +156,7 @@ namespace UILibrary
 						"You need to be signed into a Gamertag to save your data.",
 						"Sign In", "Don't Save", SignInMessageBoxHandler);
 					UISystem.Windows.Push(Signin);
+					return false;
 				}
 			}
 

@@ -18,10 +18,6 @@ namespace UILibrary
         // Heads Up Display Window //
         //-------------------------//
         UIGridFrameWindow Background = null;
-        /// <summary>
-        /// The constructor never adds this label to Background, so showing or hiding it has no
-        /// effect unless another owner draws it.
-        /// </summary>
         UITextLabel ScoreWindow = null;
         UIPictureWindow MeterBackground=null;
         UIFlightSimVerticalMeter AirSpeedMeter=null;
@@ -169,6 +165,7 @@ namespace UILibrary
             BarY = 72;
             ScoreWindow = new UITextLabel();
             ScoreWindow.SetUp(800, BarY, " ", 6, Color.White);
+            Background.AddChild(ScoreWindow);
             
             //---------------- 
             // Intro and Notification messages
@@ -321,9 +318,9 @@ namespace UILibrary
                 {
                     FadeTimer = 0.0f;
                     FadingOut = false;
-                    // The window removes itself from the stack only once fully faded. Starting
-                    // FadingOut is enough to close the HUD.
-                    UISystem.Windows.Pop();
+                    // The HUD is not on the window stack; it unregisters itself, as CloseHUD
+                    // does, only once fully faded. Starting FadingOut is enough to close the HUD.
+                    UISystem.HUD = null;
                 }
                 Background.SetWindowAlpha(FadeTimer);
             }
@@ -466,6 +463,7 @@ namespace UILibrary
             NameplatesX = 1152 - NameplatesX;
             
             int CurNamePlate = 0;
+            int LastActiveRank = 0;
             for (int i = 0; i < 8; i++)
             {                    
                 if (PlayersInGameInfoSorted[i].IsPlaying == false)
@@ -476,6 +474,7 @@ namespace UILibrary
                 // The rank goes up only when the next sorted score is strictly worse, so ties
                 // share a rank. For example, scores 50, 50, 30 get ranks 1, 1, 2.
                 NamePlates[PlayersInGameInfoSorted[i].PlayerNumber].SetRank(RankToDisplay);
+                LastActiveRank = RankToDisplay;
 
                 if (ReverseSort == false)
                 {
@@ -509,8 +508,9 @@ namespace UILibrary
                 CurNamePlate++;
             }
             // Inactive players always rank after every active player, starting one rank past the
-            // last active rank.
-            RankToDisplay++;
+            // last active rank; the loop above may already have stepped past it, so the rank is
+            // set from the last one given rather than stepped again.
+            RankToDisplay = LastActiveRank + 1;
 
             // This second pass places inactive but still playing players after all active ones. It
             // uses the same tie and layout rules.

@@ -73,6 +73,7 @@ namespace UILibrary
 		public UIMessageBox(PlayerIndex ForController, string Title, string Message, string ButtonAText, string ButtonBText, UIMessageHandler Handler)
 		{
 			// Create the box for just one controller
+			AnyController = false;
 			Controller = ForController;
 
 			Create(Title, Message, ButtonAText, ButtonBText);
@@ -252,7 +253,7 @@ namespace UILibrary
 					Canceled = false;
 					FadeTimer = 1.0f;
 					FadingOut = true;
-					UISystem.SoundSystem.PlaySound(Sounds.MenuSelect);
+					UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
 				}
 
 				if (UISystem.InputSystem.HasBBeenPressedOnAnyController() &&
@@ -262,30 +263,30 @@ namespace UILibrary
 					Canceled = true;
 					FadeTimer = 1.0f;
 					FadingOut = true;
-					UISystem.SoundSystem.PlaySound(Sounds.MenuSelect);
+					UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
 				}
 			}
 			else
 			{
-				// In single-controller mode A confirms only when both buttons have captions, while
-				// B cancels in any case.
+				// As above, each button works only if it has a caption, but only on the owning pad.
 				if (UISystem.InputSystem.APressed(Controller) &&
-                    AButton.HasCaption() && BButton.HasCaption())
+                    AButton.HasCaption())
 				{
 					// OK Callback
 					Canceled = false;
 					FadeTimer = 1.0f;
 					FadingOut = true;
-					UISystem.SoundSystem.PlaySound(Sounds.MenuSelect);
+					UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
 				}
 
-				if (UISystem.InputSystem.BPressed(Controller))
+				if (UISystem.InputSystem.BPressed(Controller) &&
+                    BButton.HasCaption())
 				{
 					// Cancel Callback
 					Canceled = true;
 					FadeTimer = 1.0f;
 					FadingOut = true;
-					UISystem.SoundSystem.PlaySound(Sounds.MenuSelect);
+					UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
 				}
 			}
 

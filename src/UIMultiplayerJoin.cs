@@ -312,32 +312,32 @@ namespace UILibrary
             Players.SetText("Players: " + Session.CurrentGamerCount.ToString() + " of " + TotalPlayers.ToString());
             
             // Game Type
-            if (Session.SessionProperties[(int)UIGameplaySupport.SessionVariables.Campaign] == (int)UIGameplaySupport.CampaignCommands.RESERVED)
+            if (Session.SessionProperties[(int)SessionProperty.Mode] == (int)Options_GameType.FreeFlight)
                 GameType.SetUp(815, 11, "Multiplayer\\FreeFlight");
             // These are independent ifs, so an unmatched value leaves the well's previous icon in
             // place.
-            if (Session.SessionProperties[(int)UIGameplaySupport.SessionVariables.Campaign] == (int)UIGameplaySupport.CampaignCommands.Race)
+            if (Session.SessionProperties[(int)SessionProperty.Mode] == (int)Options_GameType.Race)
                 GameType.SetUp(815, 11, "Multiplayer\\Race");
-            if (Session.SessionProperties[(int)UIGameplaySupport.SessionVariables.Campaign] == (int)UIGameplaySupport.CampaignCommands.BalloonPop)
+            if (Session.SessionProperties[(int)SessionProperty.Mode] == (int)Options_GameType.Pickups)
                 GameType.SetUp(815, 11, "Multiplayer\\BalloonPop");
-            if (Session.SessionProperties[(int)UIGameplaySupport.SessionVariables.Campaign] == (int)UIGameplaySupport.CampaignCommands.BombDrop)
+            if (Session.SessionProperties[(int)SessionProperty.Mode] == (int)Options_GameType.BombDrop)
                 GameType.SetUp(815, 11, "Multiplayer\\BombDrop");
 
             // Map
-            if (Session.SessionProperties[(int)UIGameplaySupport.SessionVariables.Map] == (int)UIGameplaySupport.MapCommands.LongIsland)
+            if (Session.SessionProperties[(int)SessionProperty.Map] == (int)Options_Map.LongIsland)
                 Map.SetUp(909, 11, "Multiplayer\\Course1");
             // An unmatched map value also leaves the previous map icon in place.
-            if (Session.SessionProperties[(int)UIGameplaySupport.SessionVariables.Map] == (int)UIGameplaySupport.MapCommands.CoastalAK)
+            if (Session.SessionProperties[(int)SessionProperty.Map] == (int)Options_Map.CoastalAK)
                 Map.SetUp(909, 11, "Multiplayer\\Course2");
-            if (Session.SessionProperties[(int)UIGameplaySupport.SessionVariables.Map] == (int)UIGameplaySupport.MapCommands.SouthKorea)
+            if (Session.SessionProperties[(int)SessionProperty.Map] == (int)Options_Map.SouthKorea)
                 Map.SetUp(909, 11, "Multiplayer\\Course3");
-            if (Session.SessionProperties[(int)UIGameplaySupport.SessionVariables.Map] == (int)UIGameplaySupport.MapCommands.NorthKorea)
+            if (Session.SessionProperties[(int)SessionProperty.Map] == (int)Options_Map.NorthKorea)
                 Map.SetUp(909, 11, "Multiplayer\\Course4");
-            if (Session.SessionProperties[(int)UIGameplaySupport.SessionVariables.Map] == (int)UIGameplaySupport.MapCommands.Suburbs)
+            if (Session.SessionProperties[(int)SessionProperty.Map] == (int)Options_Map.Suburbs)
                 Map.SetUp(909, 11, "Multiplayer\\Course5");
             
             // Voice
-            Voice.SetText("Voice Players: " + Session.SessionProperties[(int)UIGameplaySupport.SessionVariables.Voice].ToString());
+            Voice.SetText("Voice Players: " + Session.SessionProperties[(int)SessionProperty.VoiceChat].ToString());
             
             // Only wells backed by a session become visible.
             Well.SetVisible(true);

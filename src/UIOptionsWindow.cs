@@ -378,9 +378,9 @@ public class UIOptionsWindow: UIWindow
 
             if(Selection==Selections.Sensitivity)
                 {                                            
-                // This guard tests against 3.0, but the clamp below caps the value at 1.5. At 1.5
-                // the branch still runs and re-sends 15 each time the timer allows.
-                if(UISystem.CurrentPlayerData.Sensitivity < 3.0f)
+                // The guard matches the clamp below at 1.5, so at the top nothing is re-sent,
+                // as with the volumes.
+                if(UISystem.CurrentPlayerData.Sensitivity < 1.5f)
                     {                    
                     ThumbstickTimer=0.05f;
 
@@ -475,8 +475,9 @@ public class UIOptionsWindow: UIWindow
             {
             // The exit path also runs on frames where navigation input moved the cursor above.
             // Both settings sets are saved here, and the player data is saved again after the
-            // fade.
+            // fade. FadeTimer 1 also ends a fade-in still running, as the pause menu closes.
             UISystem.SoundSystem.PlaySound(0);
+            FadeTimer=1.0f;
             FadingOut=true;
             ExitMessage=UIMessages.OptionsScreenFinished;
             UISystem.CurrentGlobalGameData.Save(UISystem.GlobalSettingsDevice);

@@ -270,12 +270,12 @@ namespace UILibrary
 				if (SelectedButton < (int)Options.Exit)
 				{
 					SelectedButton += 1;
-					UISystem.SoundSystem.PlaySound(Sounds.MenuMove);
+					UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
 				}
 				else
 				{
 					SelectedButton = (int)Options.Awards;
-					UISystem.SoundSystem.PlaySound(Sounds.MenuMove);
+					UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
 				}
 			}
 
@@ -284,12 +284,12 @@ namespace UILibrary
                 if (SelectedButton > (int)Options.Awards)
 				{
 					SelectedButton -= 1;
-					UISystem.SoundSystem.PlaySound(Sounds.MenuMove);
+					UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
 				}
 				else
 				{
 					SelectedButton = (int)Options.Exit;
-					UISystem.SoundSystem.PlaySound(Sounds.MenuMove);
+					UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
 				}
 			}
 
@@ -309,14 +309,14 @@ namespace UILibrary
 					if (SelectedButton < (int)Options.Exit)
 					{
 						SelectedButton += 1;
-						UISystem.SoundSystem.PlaySound(Sounds.MenuMove);
+						UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
 
 						ThumbstickTimer = 0.25f;
 					}
 					else
 					{
 						SelectedButton = (int)Options.Awards;
-						UISystem.SoundSystem.PlaySound(Sounds.MenuMove);
+						UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
 
 						ThumbstickTimer = 0.25f;
 					}
@@ -328,14 +328,14 @@ namespace UILibrary
                     if (SelectedButton > (int)Options.Awards)
 					{
 						SelectedButton -= 1;
-						UISystem.SoundSystem.PlaySound(Sounds.MenuMove);
+						UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
 
 						ThumbstickTimer = 0.25f;
 					}
 					else
 					{
 						SelectedButton = (int)Options.Exit;
-						UISystem.SoundSystem.PlaySound(Sounds.MenuMove);
+						UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
 
 						ThumbstickTimer = 0.25f;
 					}
@@ -381,7 +381,7 @@ namespace UILibrary
 			if (UISystem.InputSystem.BackPressed(Controller) || UISystem.InputSystem.BPressed(Controller))
 			{
 				// Add a sound
-				UISystem.SoundSystem.PlaySound(Sounds.MenuSelect);
+				UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
 
 				// Close the menu
 				FadeTimer = 1.0f;
@@ -393,7 +393,7 @@ namespace UILibrary
 			if (UISystem.InputSystem.StartPressed(Controller) || UISystem.InputSystem.APressed(Controller))
 			{
 				// Add a sound
-				UISystem.SoundSystem.PlaySound(Sounds.MenuSelect);
+				UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
 
 				// Check which one is selected
 				if (SelectedButton == (int)Options.Options)
@@ -414,7 +414,7 @@ namespace UILibrary
 					if (Guide.IsTrialMode)
 					{
 						// Show the buy message box
-						UIBuyMe Buy = new UIBuyMe(DefaultMessageBoxHandler, Controller);
+						UIShowMarketPlace Buy = new UIShowMarketPlace(DefaultMessageBoxHandler, Controller);
                         UISystem.Windows.Push(Buy);
 					}
 					else

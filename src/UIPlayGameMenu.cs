@@ -124,7 +124,7 @@ namespace UILibrary
                 Callback(this.GUID, UIMessages.UsePlayerMatch, 0, 0);
             }
 
-            Callback(this.GUID, UIMessages.WizardVenueSelectionStarted, 0, 0);
+            Callback(this.GUID, UIMessages.WizardGameModeSelectionStarted, 0, 0);
 
             // Initial Join State:
             Joining = false;
@@ -362,12 +362,12 @@ namespace UILibrary
                 if (SelectedButton < 3)
                 {
                     SelectedButton++;
-                    UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowSelected);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 }
                 else
                 {
                     SelectedButton = 0;
-                    UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowSelected);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 }
             }
             if (UISystem.InputSystem.HasDPadLeftBeenPressedOnAnyController())
@@ -375,12 +375,12 @@ namespace UILibrary
                 if (SelectedButton > 0)
                 {
                     SelectedButton--;
-                    UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowSelected);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 }
                 else
                 {
                     SelectedButton = 3;
-                    UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowSelected);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 }
             }
             if (ThumbstickTimer > 0)
@@ -399,13 +399,13 @@ namespace UILibrary
                         if (SelectedButton < 3)
                         {
                             SelectedButton++;
-                            UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowSelected);
+                            UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                             ThumbstickTimer = 0.25f;
                         }
                         else
                         {
                             SelectedButton = 0;
-                            UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowSelected);
+                            UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                             ThumbstickTimer = 0.25f;
                         }
                     }
@@ -414,13 +414,13 @@ namespace UILibrary
                         if (SelectedButton > 0)
                         {
                             SelectedButton--;
-                            UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowSelected);
+                            UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                             ThumbstickTimer = 0.25f;
                         }
                         else
                         {
                             SelectedButton = 3;
-                            UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowSelected);
+                            UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                             ThumbstickTimer = 0.25f;
                         }
                     }
@@ -463,17 +463,17 @@ namespace UILibrary
             // Back and B fade out with Canceled set, so the wizard steps back.
             if (UISystem.InputSystem.BackPressed(Controller) || UISystem.InputSystem.BPressed(Controller))
             {
-                UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowCanceled);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                 FadeTimer = 1;
                 FadingOut = true;
-                ExitMessage = UIMessages.WizardVenueSelectionFinished;
+                ExitMessage = UIMessages.WizardGameModeSelectionFinished;
                 Canceled = true;
 
                 UISystem.CurrentPlayerData.PlayGameSelection = SelectedButton;
             }
             if (UISystem.InputSystem.YPressed(Controller))
             {
-                UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowCanceled);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                 if (UsePlayerMatch)
                 {
                     UISystem.ShowTimedMessage("", "System Link Activated", 3, TimedMessagePosition.Middle);
@@ -496,7 +496,7 @@ namespace UILibrary
                 // The cast relies on buttons being in PlayGameModes order.
                 UISystem.TempWizardData.PlayGameMode = (PlayGameModes)SelectedButton;
 
-                UISystem.SoundSystem.PlaySound(UISoundEffects.UIWindowCanceled);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
 
                 UISystem.CurrentPlayerData.PlayGameSelection = SelectedButton;
 

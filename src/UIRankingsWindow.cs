@@ -258,10 +258,12 @@ namespace UILibrary
             }
 
             // Any of A, B, Start or Back closes the screen. A also redisplays the player's page
-            // further down in the same update.
+            // further down in the same update. FadeTimer 1 also ends a fade-in still running, as
+            // the pause menu closes.
             if ((UISystem.InputSystem.APressed(Controller)) || (UISystem.InputSystem.BPressed(Controller)) || (UISystem.InputSystem.StartPressed(Controller)) || (UISystem.InputSystem.BackPressed(Controller)))
             {
                 UISystem.SoundSystem.PlaySound(0);
+                FadeTimer = 1.0f;
                 FadingOut = true;
             }
 

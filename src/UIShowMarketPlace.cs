@@ -223,24 +223,20 @@ namespace UILibrary
 			{
 				// Show the MarketPlace
 				Guide.ShowMarketplace(Controller);
-				// Set only when the store actually opened; if it throws, Shown stays false and no
-				// close countdown starts.
+				// Set only when the store actually opened; if it throws, Shown stays false, but the
+				// close countdown below starts all the same.
 				Shown = true;
 			}
 			catch
 			{
 			}
 
-			// Close that particular window after a bit
-			if (Shown == true)
-			{
-				// One second of countdown before the screen is removed, so input meant for the
-				// store does not reach the main scene.
-				Delay = 1.0f;
-			}
+			// Close that particular window after a bit, also when the store could not be shown, so
+			// the caller always hears BuyMeScreenClosed. One second of countdown before the screen
+			// is removed, so input meant for the store does not reach the main scene.
+			Delay = 1.0f;
 
-			// With the store shown, the next Update enters the countdown branch first, so the
-			// store is opened only once.
+			// The next Update enters the countdown branch first, so the store is tried only once.
 			return(false);
 		}
 		#endregion

@@ -59,9 +59,10 @@ namespace UILibrary
 
             SoundSystemReady = true;
             MaxCues = MaxSounds;
-            // Sounds3D stays null with this overload, so leave Enabled3D false and do not call the
-            // 3D methods or the pause, resume and stop-all methods, which touch Sounds3D.
+            // This overload has no 3D slots: Sounds3D is empty, so the pause, resume and stop-all
+            // methods skip it. Leave Enabled3D false and do not call the per-slot 3D methods.
             Sounds = new SoundData[MaxSounds];
+            Sounds3D = new SoundData3D[0];
             listener.Up = Vector3.Up;
         }
 
@@ -115,10 +116,10 @@ namespace UILibrary
 
             if (Sounds[Which].LastPlayedCue == null) return null;
 
-            Sounds[Which].LastPlayedCue.Play();
-            // Pitch is set after Play, which needs the sound bank to define a "Pitch" variable on
-            // that cue.
+            // Pitch is set before Play, so the first samples already play at it. The sound bank
+            // must define a "Pitch" variable on that cue.
             Sounds[Which].LastPlayedCue.SetVariable("Pitch", Pitch);
+            Sounds[Which].LastPlayedCue.Play();
 
             return Sounds[Which].LastPlayedCue;
         }
@@ -391,17 +392,12 @@ namespace UILibrary
             {
                 if (BackgroundMusic != null)
                 {
+                    // A paused track is stopped too, and the reference is cleared either way, so
+                    // the next PlayBackgroundMusic starts the only track.
                     if (!BackgroundMusic.IsDisposed)
-                    {
-                        // A paused track is not stopped, because only a playing track passes this
-                        // check.
-                        if (BackgroundMusic.IsPlaying)
-                        {
-                            BackgroundMusic.Stop(AudioStopOptions.AsAuthored);
-                            BackgroundMusic = null;
-                            Sounds[BackgroundMusicNumber].LastPlayedCue = null;
-                        }
-                    }
+                        BackgroundMusic.Stop(AudioStopOptions.AsAuthored);
+                    BackgroundMusic = null;
+                    Sounds[BackgroundMusicNumber].LastPlayedCue = null;
                 }
             }
 

@@ -35,4 +35,16 @@ namespace UILibrary
         Mode,                   // game mode
         VoiceChat               // local voice is on or off
     }
+
+    /// <summary>
+    /// The venues that SessionProperty.Map carries, numbered as the venue setup's maps 0 to 4.
+    /// </summary>
+    internal enum Options_Map
+    {
+        LongIsland,
+        CoastalAK,
+        SouthKorea,
+        NorthKorea,
+        Suburbs
+    }
 }

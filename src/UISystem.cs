@@ -240,6 +240,10 @@ namespace UILibrary
 
         public bool Update(float TimePassed)
         {
+            // The sound engine update and cue clean-up run every frame, also while the Guide is
+            // up; the sound update reads neither time, and UISystem keeps no total time.
+            SoundSystem.Update(TimeSpan.Zero, TimeSpan.FromSeconds(TimePassed));
+
             // While the platform Guide overlay is up, the UI takes no input and advances no
             // timers. HUD, award and timed-message animations pause with it.
             if (Guide.IsVisible)
@@ -952,6 +956,8 @@ namespace UILibrary
         }
         public void HUDShowLapCounter(bool Show)
         {
+            if (HUD != null)
+                HUD.ShowLapCounter(Show);
         }
 
         public void HUDRemovePlayer(int Player)
@@ -1036,6 +1042,10 @@ namespace UILibrary
             RankingData[1] = WorldStatsClass.Load(1);
             RankingData[2] = WorldStatsClass.Load(2);
 
+            // Table 0 (race times, lower is better) is marked Reversed before it is topped up and
+            // sorted, so the best time comes first.
+            RankingData[0].Reversed = true;
+
             if (RankingData[0].Data.Count < 10)
             {
                 RankingData[0].Update("High Score 1", 190);
@@ -1078,10 +1088,6 @@ namespace UILibrary
                 RankingData[2].Update("High Score 10", 1000);
                 RankingData[2].Sort();
             }
-
-            // Reversed is set only after loading, and no Sort follows here, so table 0 keeps the
-            // order it was given above.
-            RankingData[0].Reversed = true;
         }
 
         /// <summary>
@@ -1257,7 +1263,7 @@ namespace UILibrary
         {
             if (Which >= 0 && Which < 5)
             {
-                CurrentPlayerData.DataInts[Which]-- ;
+                CurrentPlayerData.DataInts[Which]++;
             }
         }
 

@@ -172,7 +172,6 @@ namespace UILibrary
 			UITerrain.Shader.cameraPosition.SetValue(this.cp);
 			UITerrain.Shader.view.SetValue(View);
 			UITerrain.Shader.projection.SetValue(Projection);
-			UITerrain.Shader.ambientLightColor.SetValue(Microsoft.Xna.Framework.Graphics.Color.White.ToVector4());
 			UITerrain.Shader.WorldViewProj.SetValue(this.wm * View * Projection);
 			UITerrain.Shader.world.SetValue(this.wm);
 			Microsoft.Xna.Framework.Vector3.Transform(ref CameraPosition, ref this.Convert, out this.cp);
@@ -411,7 +410,7 @@ namespace UILibrary
 					Map[i, j] = total / (float)count;
 					// A 4-cell rim on every edge is forced down to -50, which drops the map edges
 					// below the surrounding terrain.
-					if (i <= 3 || j <= 3 || i >= 510 || j >= 510)
+					if (i <= 3 || j <= 3 || i >= 508 || j >= 508)
 					{
 						Map[i, j] = -50f;
 					}
@@ -428,7 +427,7 @@ namespace UILibrary
 			// conversion in Draw.
 			this.LightDirection.Y = -Direction.Z;
 			this.LightDirection.Z = Direction.Y;
-			UITerrain.Shader.SetLightPosition(0, ref this.LightColor);
+			UITerrain.Shader.SetLightDirection(0, ref this.LightDirection);
 			UITerrain.Shader.SetLightColor(0, ref this.LightColor);
 			UITerrain.Shader.SetLightIsDirectional(0, 1f);
 			UITerrain.Shader.ambientLightColor.SetValue(Ambient);

@@ -150,9 +150,10 @@ namespace UILibrary
                 while (!DoInner)
                 { 
                     // Despite its name, BuildingWord holds the candidate line with the next word
-                    // appended. It is what gets measured against TextWidth.
+                    // appended. It is what gets measured against TextWidth. The first word of a
+                    // line is always taken, so a word wider than the box gets a line of its own.
                     BuildingWord = BuildingWord + AllWords[i] + " ";
-                    if (UISystem.GetTextLength(TextFont, BuildingWord) < TextWidth)
+                    if (UISystem.GetTextLength(TextFont, BuildingWord) < TextWidth || BuildingLine == "")
                     { 
                         BuildingLine = BuildingLine + AllWords[i] + " ";
                         i++;

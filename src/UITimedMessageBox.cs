@@ -114,8 +114,9 @@ public class UITimedMessageBox: UIWindow
         if(FadingOut)
             {
             FadingOut=false;
-            // Alpha jumps back to full instead of fading in from its current level.
-            FadeTimer=1.0f;
+            // FadeTimer is kept; the new background takes its current level at once.
+            FadingIn=true;
+            Background.SetWindowAlpha(FadeTimer);
             }
         else
         // If we were finished, fade in from nothing.

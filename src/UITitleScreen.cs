@@ -223,9 +223,10 @@ namespace UILibrary
                 {
                     if (UISystem.CurrentPlayerData.SaveCancelled == false)
                     {
-                        // The device chooser is created but not pushed here, and the awards window
-                        // is shown straight after regardless.
+                        // The device handler opens the awards window once a device is chosen.
                         GSD = new UIGetStorageDevice(StorageDeviceHandler, UISystem.ActiveController);
+                        UISystem.Windows.Push(GSD);
+                        return;
                     }
                 }
 
@@ -259,6 +260,8 @@ namespace UILibrary
                     if (UISystem.CurrentPlayerData.SaveCancelled == false)
                     {
                         GSD = new UIGetStorageDevice(OptionsStorageDeviceHandler, UISystem.ActiveController);
+                        UISystem.Windows.Push(GSD);
+                        return;
                     }
                 }
 
@@ -268,7 +271,8 @@ namespace UILibrary
         }
 
         /// <summary>
-        /// Sign-in result for the Start path; this does not start the game itself.
+        /// Sign-in result for the Start path; a signed-in player goes on as the Start button takes
+        /// one: the device is asked for where there is none, else the fade-out starts the game.
         /// </summary>
         public void StartSignInHandler(Guid WindowGUID, UIMessages Message, int Data1, int Data2)
         {
@@ -279,9 +283,14 @@ namespace UILibrary
                 {
                     if (UISystem.CurrentPlayerData.SaveCancelled == false)
                     {
-                        GSD = new UIGetStorageDevice(OptionsStorageDeviceHandler, UISystem.ActiveController);
+                        GSD = new UIGetStorageDevice(StartStorageDeviceHandler, UISystem.ActiveController);
+                        UISystem.Windows.Push(GSD);
+                        return;
                     }
                 }
+
+                FadeTimer = 1.0f;
+                FadingOut = true;
             }
         }
 
@@ -475,12 +484,12 @@ namespace UILibrary
                 if (SelectedButton < 5)
                 {
                     SelectedButton++;
-                    UISystem.SoundSystem.PlaySound(UISoundLibrary.MenuToggle);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 }
                 else
                 {
                     SelectedButton = 0;
-                    UISystem.SoundSystem.PlaySound(UISoundLibrary.MenuToggle);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 }
             }
 
@@ -489,12 +498,12 @@ namespace UILibrary
                 if (SelectedButton > 0)
                 {
                     SelectedButton--;
-                    UISystem.SoundSystem.PlaySound(UISoundLibrary.MenuToggle);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 }
                 else
                 {
                     SelectedButton = 5;
-                    UISystem.SoundSystem.PlaySound(UISoundLibrary.MenuToggle);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 }
             }
 
@@ -519,13 +528,13 @@ namespace UILibrary
                         if (SelectedButton < 5)
                         {
                             SelectedButton++;
-                            UISystem.SoundSystem.PlaySound(UISoundLibrary.MenuToggle);
+                            UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                             ThumbstickTimer = .25f;
                         }
                         else
                         {
                             SelectedButton = 0;
-                            UISystem.SoundSystem.PlaySound(UISoundLibrary.MenuToggle);
+                            UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                             ThumbstickTimer = .25f;
                         }
                     }
@@ -534,13 +543,13 @@ namespace UILibrary
                         if (SelectedButton >  0)
                         {
                             SelectedButton--;
-                            UISystem.SoundSystem.PlaySound(UISoundLibrary.MenuToggle);
+                            UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                             ThumbstickTimer = .25f;
                         }
                         else
                         {
                             SelectedButton = 5;
-                            UISystem.SoundSystem.PlaySound(UISoundLibrary.MenuToggle);
+                            UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                             ThumbstickTimer = .25f;
                         }
                     }
@@ -582,7 +591,7 @@ namespace UILibrary
 
             if (UISystem.InputSystem.HasBackBeenPressedOnAnyController() == true)
             {
-                UISystem.SoundSystem.PlaySound(UISoundLibrary.MenuBack);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                 if (Guide.IsTrialMode == false)
                 {
                     UIMessageBox MB = new UIMessageBox("Quit Game:", "Are you sure you want to exit to the dashboard?", "Yes", "No", QuitMessageBoxHandler);
@@ -590,14 +599,14 @@ namespace UILibrary
                 }
                 else
                 {
-                    UIBuyMe BUY = new UIBuyMe(BuyMeHandler, UISystem.ActiveController);
+                    UIShowMarketPlace BUY = new UIShowMarketPlace(BuyMeHandler, UISystem.ActiveController);
                     UISystem.Windows.Push(BUY);
                 }
             }
             if (UISystem.InputSystem.HasStartBeenPressedOnAnyController() == true ||
                 UISystem.InputSystem.HasABeenPressedOnAnyController() == true)
             {
-                UISystem.SoundSystem.PlaySound(UISoundLibrary.MenuBack);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                 // The controller that pressed confirm becomes the active one, so sign-in, storage
                 // and later windows follow that player.
                 UISystem.ActiveController = UISystem.InputSystem.LastControllerPressed;
@@ -653,7 +662,7 @@ namespace UILibrary
                     }
                     else
                     {
-                        UIBuyMe BUY = new UIBuyMe(DefaultMessageBoxHandler, UISystem.ActiveController);
+                        UIShowMarketPlace BUY = new UIShowMarketPlace(DefaultMessageBoxHandler, UISystem.ActiveController);
                         UISystem.Windows.Push(BUY);
                     }
                 }
@@ -708,7 +717,7 @@ namespace UILibrary
                             if (GT != null)
                             {
                                 UISystem.InputSystem.ResetControllers();
-                                UIBuyMe BUY = new UIBuyMe(BuyMeHandler, UISystem.ActiveController);
+                                UIShowMarketPlace BUY = new UIShowMarketPlace(BuyMeHandler, UISystem.ActiveController);
                                 UISystem.Windows.Push(BUY);
                             }
                             else

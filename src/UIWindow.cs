@@ -28,8 +28,8 @@ namespace UILibrary
 
         public UIWindow()
         {
-            // new Guid() is always Guid.Empty, so every window gets the same GUID.
-            GUID = new Guid();
+            // Each window gets its own GUID, so a host can tell which window sent a message.
+            GUID = Guid.NewGuid();
         }
 
         public virtual bool Update(float TimePassed)

@@ -167,11 +167,13 @@ namespace UILibrary
             SelectedRow = SelectedRows.PlaneModel;
 
             SelectedPlaneModelButton = UISystem.TempWizardData.PlaneModel;
-            // A10 (index 0) is locked in the trial, so a stored choice of 0 is moved to Bonanza.
-            // Other locked indices are not remapped here; they show the Locked overlay and cannot
-            // be confirmed.
+            // A10 (index 0) is locked in the trial, so a stored choice of 0 is moved to Bonanza,
+            // and TempWizardData follows so step 2 saves the plane the game is told about. Other
+            // locked indices are not remapped here; they show the Locked overlay and cannot be
+            // confirmed.
             if (Guide.IsTrialMode && SelectedPlaneModelButton == 0)
                 SelectedPlaneModelButton = 1;
+            UISystem.TempWizardData.PlaneModel = SelectedPlaneModelButton;
             UpdateButtonPositions();
 
             // Tells the handler the current model and every saved control setting, so the game
@@ -361,6 +363,10 @@ namespace UILibrary
                     FadeTimer = 1.0f;
                     FadingIn = false;
                 }
+                PlaneModel.SetWindowAlpha(FadeTimer);
+                Next.SetWindowAlpha(FadeTimer);
+                Back.SetWindowAlpha(FadeTimer);
+                Stats.SetWindowAlpha(FadeTimer);
 
                 return true;
             }

@@ -356,10 +356,12 @@ namespace UILibrary
         public override bool Update(float TimePassed)
         {
             // A sign-in change leaves at once to the title screen. This check runs before the host
-            // and fade handling, so it wins even while a host start is pending.
+            // and fade handling, so it wins even while a host start is pending. In RaceEnd mode
+            // the window is held by the race-complete screen, not by the window stack.
             if (UISystem.SignInChanged == true)
             {
-                UISystem.Windows.Pop();
+                if (SetupMode == VenueSetupMode.RaceEnd) UIRaceComplete.ChangeOptions = null;
+                else UISystem.Windows.Pop();
                 Callback(GUID, UIMessages.ExitToTitleRequested, 0, 0);
                 return false;
             }
