@@ -66,7 +66,9 @@ namespace UILibrary
                 return true;
             }
 
-            if (UISystem.InputSystem.BPressed(UISystem.ActiveController) || UISystem.InputSystem.BackPressed(UISystem.ActiveController))
+            // Any pad closes it: the pause menu that opens it may belong to a pad other than the
+            // active controller.
+            if (UISystem.InputSystem.HasBBeenPressedOnAnyController() || UISystem.InputSystem.HasBackBeenPressedOnAnyController())
             {
                 UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                 FadeTimer = 1.0f;

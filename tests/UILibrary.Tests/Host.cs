@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using UILibrary;
@@ -29,6 +30,8 @@ namespace UILibrary.Tests
             UISystem.CurrentPlayerData = new PlayerData();
             UISystem.CurrentGlobalGameData = new GlobalGameData();
             UI = new UISystem(new ContentManager(null), new GraphicsDevice());
+            // The last test's sign-outs must not read as a sign-in change here.
+            UISystem.SignInChanged = false;
             Release();
         }
 
@@ -65,9 +68,18 @@ namespace UILibrary.Tests
             }
         }
 
+        /// <summary>Leaves no gamer, HUD, results screen or paid game behind for the next test.</summary>
         public void Dispose()
         {
             UI.CloseHUD();
+            UISystem.RaceComplete = null;
+            UISystem.TimedMessageBox = null;
+            Guide.SimulateTrialMode = true;
+            for (PlayerIndex Pad = PlayerIndex.One; Pad <= PlayerIndex.Four; Pad++)
+            {
+                SignedInGamer.SignOut(Pad);
+                GamePad.SetState(Pad, default(GamePadState));
+            }
             if (Directory.Exists(StorageRoot))
                 Directory.Delete(StorageRoot, true);
         }
