@@ -257,6 +257,23 @@ namespace UILibrary.Tests
             }
         }
 
+        [Fact]
+        public void RaceEndVenueSetup_OnSignInChange_SendsExitToTitleRequested()
+        {
+            using (var H = new Host())
+            {
+                H.UI.OpenRaceComplete(H.Handler, PlayerIndex.One, false, false);
+                H.Frames(60);
+                H.Press(Buttons.X);
+                Assert.NotNull(UIRaceComplete.ChangeOptions);
+
+                Guide.ShowSignIn(1, false);
+                H.Frames(1);
+                Assert.True(H.Got(UIMessages.ExitToTitleRequested));
+                Assert.Null(UIRaceComplete.ChangeOptions);
+            }
+        }
+
         private static AvailableNetworkSession Session(string HostName, Options_GameType Mode, Options_Map Map)
         {
             AvailableNetworkSession Found = new AvailableNetworkSession { HostGamertag = HostName, CurrentGamerCount = 1, OpenPublicGamerSlots = 3 };
