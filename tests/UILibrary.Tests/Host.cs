@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
@@ -33,6 +34,12 @@ namespace UILibrary.Tests
             // The last test's sign-outs must not read as a sign-in change here.
             UISystem.SignInChanged = false;
             Release();
+        }
+
+        /// <summary>Reads a window's private part, where the screen keeps what it shows.</summary>
+        public static T Field<T>(object Owner, string Name)
+        {
+            return (T)Owner.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Owner);
         }
 
         public void Handler(Guid Window, UIMessages Message, int Data1, int Data2)

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
@@ -35,12 +34,6 @@ namespace UILibrary.Tests
         private static void Tap(Host H, Buttons Button)
         {
             Hold(H, 1, Vector2.Zero, Button);
-        }
-
-        /// <summary>Reads a window's private part, where the screen keeps what it shows.</summary>
-        private static T Field<T>(object Owner, string Name)
-        {
-            return (T)Owner.GetType().GetField(Name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Owner);
         }
 
         /// <summary>Loads are cached, so this is the very texture a screen set up under the name.</summary>
@@ -224,7 +217,7 @@ namespace UILibrary.Tests
                 // The saved plane is 0, the A10, which the trial locks.
                 H.UI.OpenWizard(H.Handler, PlayerIndex.One);
                 H.Frames(2);
-                Assert.InRange(Field<UIPictureWindow>(Top, "Next").DrawColor.A, (byte)1, (byte)254);
+                Assert.InRange(Host.Field<UIPictureWindow>(Top, "Next").DrawColor.A, (byte)1, (byte)254);
                 // Then the flight style screen comes up and fades in.
                 H.Frames(40);
                 Assert.IsType<UIFlightStyleSelect>(Top);
@@ -310,12 +303,12 @@ namespace UILibrary.Tests
                 }));
                 H.Frames(2);
                 UIMultiplayerJoin Join = UIPlayGameMenu.MultiplayerJoin;
-                Assert.Same(Texture("Multiplayer\\Race"), Field<UIPictureWindow>(Join, "GameType1").PictureBuffer);
-                Assert.Same(Texture("Multiplayer\\Course2"), Field<UIPictureWindow>(Join, "GameMap1").PictureBuffer);
-                Assert.Same(Texture("Multiplayer\\BombDrop"), Field<UIPictureWindow>(Join, "GameType2").PictureBuffer);
-                Assert.Same(Texture("Multiplayer\\Course5"), Field<UIPictureWindow>(Join, "GameMap2").PictureBuffer);
-                Assert.True(Field<UIPictureWindow>(Join, "Well2").Visible);
-                Assert.False(Field<UIPictureWindow>(Join, "Well3").Visible);
+                Assert.Same(Texture("Multiplayer\\Race"), Host.Field<UIPictureWindow>(Join, "GameType1").PictureBuffer);
+                Assert.Same(Texture("Multiplayer\\Course2"), Host.Field<UIPictureWindow>(Join, "GameMap1").PictureBuffer);
+                Assert.Same(Texture("Multiplayer\\BombDrop"), Host.Field<UIPictureWindow>(Join, "GameType2").PictureBuffer);
+                Assert.Same(Texture("Multiplayer\\Course5"), Host.Field<UIPictureWindow>(Join, "GameMap2").PictureBuffer);
+                Assert.True(Host.Field<UIPictureWindow>(Join, "Well2").Visible);
+                Assert.False(Host.Field<UIPictureWindow>(Join, "Well3").Visible);
 
                 H.Press(Buttons.B);
                 // The menu's network choice is static: leave it as found.
@@ -349,10 +342,10 @@ namespace UILibrary.Tests
                     H.Frames(20);
 
                     UIHud Hud = UISystem.HUD;
-                    Assert.True(Shows(Field<UIGridFrameWindow>(Hud, "Background"), "Score: 1234"));
-                    UIFlightSimNamePlate[] Plates = Field<UIFlightSimNamePlate[]>(Hud, "NamePlates");
-                    Assert.Same(Texture("HUD\\Rank2"), Field<UIPictureWindow>(Plates[1], "RankIcon").PictureBuffer);
-                    Assert.Same(Texture("HUD\\Rank3"), Field<UIPictureWindow>(Plates[2], "RankIcon").PictureBuffer);
+                    Assert.True(Shows(Host.Field<UIGridFrameWindow>(Hud, "Background"), "Score: 1234"));
+                    UIFlightSimNamePlate[] Plates = Host.Field<UIFlightSimNamePlate[]>(Hud, "NamePlates");
+                    Assert.Same(Texture("HUD\\Rank2"), Host.Field<UIPictureWindow>(Plates[1], "RankIcon").PictureBuffer);
+                    Assert.Same(Texture("HUD\\Rank3"), Host.Field<UIPictureWindow>(Plates[2], "RankIcon").PictureBuffer);
 
                     Hud.FadingOut = true;
                     H.Frames(20);

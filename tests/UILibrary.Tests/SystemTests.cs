@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
@@ -213,7 +212,7 @@ namespace UILibrary.Tests
             using (var H = new Host())
             {
                 H.UI.OpenHUD(H.Handler, 0);
-                var Laps = (UIWindow)typeof(UIHud).GetField("LapsWindow", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UISystem.HUD);
+                var Laps = Host.Field<UIWindow>(UISystem.HUD, "LapsWindow");
                 Assert.False(Laps.Visible);
                 H.UI.HUDShowLapCounter(true);
                 Assert.True(Laps.Visible);
@@ -247,9 +246,8 @@ namespace UILibrary.Tests
         /// <summary>The rank picture on a player's HUD nameplate.</summary>
         private static Texture2D RankIcon(int Player)
         {
-            var Plates = (UIFlightSimNamePlate[])typeof(UIHud).GetField("NamePlates", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UISystem.HUD);
-            var Icon = (UIPictureWindow)typeof(UIFlightSimNamePlate).GetField("RankIcon", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Plates[Player]);
-            return Icon.PictureBuffer;
+            var Plates = Host.Field<UIFlightSimNamePlate[]>(UISystem.HUD, "NamePlates");
+            return Host.Field<UIPictureWindow>(Plates[Player], "RankIcon").PictureBuffer;
         }
     }
 }
