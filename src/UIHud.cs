@@ -463,7 +463,8 @@ namespace UILibrary
             NameplatesX = 1152 - NameplatesX;
             
             int CurNamePlate = 0;
-            int LastActiveRank = 0;
+            float LastScore = 0f;
+            bool FirstPlayer = true;
             for (int i = 0; i < 8; i++)
             {                    
                 if (PlayersInGameInfoSorted[i].IsPlaying == false)
@@ -471,23 +472,25 @@ namespace UILibrary
                 if (PlayersInGameInfoSorted[i].IsActive == false)
                     continue;
 
-                // The rank goes up only when the next sorted score is strictly worse, so ties
-                // share a rank. For example, scores 50, 50, 30 get ranks 1, 1, 2.
+                // The rank goes up only when this score is strictly worse than the last ranked
+                // player's, so ties share a rank and the players skipped in between count for
+                // nothing. For example, scores 50, 50, 30 get ranks 1, 1, 2.
+                if (FirstPlayer == false)
+                {
+                    if (ReverseSort == false)
+                    {
+                        if (PlayersInGameInfoSorted[i].Score < LastScore)
+                            RankToDisplay++;
+                    }
+                    else
+                    {
+                        if (PlayersInGameInfoSorted[i].Score > LastScore)
+                            RankToDisplay++;
+                    }
+                }
+                FirstPlayer = false;
+                LastScore = PlayersInGameInfoSorted[i].Score;
                 NamePlates[PlayersInGameInfoSorted[i].PlayerNumber].SetRank(RankToDisplay);
-                LastActiveRank = RankToDisplay;
-
-                if (ReverseSort == false)
-                {
-                    // The i < 7 check keeps i + 1 within the eight entries. The last entry never
-                    // raises the rank.
-                    if (i < 7 && PlayersInGameInfoSorted[i].Score > PlayersInGameInfoSorted[i + 1].Score)
-                        RankToDisplay++;
-                }
-                else
-                {
-                    if (i < 7 && PlayersInGameInfoSorted[i].Score < PlayersInGameInfoSorted[i + 1].Score)
-                        RankToDisplay++;
-                }
                 
                 if (ShowAllNamePlates)
                 {
@@ -508,9 +511,10 @@ namespace UILibrary
                 CurNamePlate++;
             }
             // Inactive players always rank after every active player, starting one rank past the
-            // last active rank; the loop above may already have stepped past it, so the rank is
-            // set from the last one given rather than stepped again.
-            RankToDisplay = LastActiveRank + 1;
+            // last active rank.
+            if (FirstPlayer == false)
+                RankToDisplay++;
+            FirstPlayer = true;
 
             // This second pass places inactive but still playing players after all active ones. It
             // uses the same tie and layout rules.
@@ -521,18 +525,22 @@ namespace UILibrary
                 if (PlayersInGameInfoSorted[i].IsActive == true)
                     continue;
 
-                NamePlates[PlayersInGameInfoSorted[i].PlayerNumber].SetRank(RankToDisplay);
-
-                if (ReverseSort == false)
+                if (FirstPlayer == false)
                 {
-                    if (i < 7 && PlayersInGameInfoSorted[i].Score > PlayersInGameInfoSorted[i + 1].Score)
-                        RankToDisplay++;
+                    if (ReverseSort == false)
+                    {
+                        if (PlayersInGameInfoSorted[i].Score < LastScore)
+                            RankToDisplay++;
+                    }
+                    else
+                    {
+                        if (PlayersInGameInfoSorted[i].Score > LastScore)
+                            RankToDisplay++;
+                    }
                 }
-                else
-                {
-                    if (i < 7 && PlayersInGameInfoSorted[i].Score < PlayersInGameInfoSorted[i + 1].Score)
-                        RankToDisplay++;
-                }                    
+                FirstPlayer = false;
+                LastScore = PlayersInGameInfoSorted[i].Score;
+                NamePlates[PlayersInGameInfoSorted[i].PlayerNumber].SetRank(RankToDisplay);
               
                 if (ShowAllNamePlates)
                 {

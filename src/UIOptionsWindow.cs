@@ -333,13 +333,13 @@ public class UIOptionsWindow: UIWindow
             {
             if(Selection==Selections.Music)
                 {                                            
-                // The 0.1 steps in float do not land exactly on 3.0, so the value is clamped. The
-                // guard stops the timer and callbacks once the top is reached.
+                // Each 0.1 step is rounded to tenths, so float error never builds up and the sends
+                // below get each tenth once. The guard stops the timer and callbacks at the top.
                 if(UISystem.CurrentGlobalGameData.MusicVolume < 3.0f)
                     {                    
                     ThumbstickTimer=0.05f;
 
-                    UISystem.CurrentGlobalGameData.MusicVolume+=0.1f;
+                    UISystem.CurrentGlobalGameData.MusicVolume = (float)Math.Round(UISystem.CurrentGlobalGameData.MusicVolume + 0.1f, 1);
                     if(UISystem.CurrentGlobalGameData.MusicVolume > 3.0f) UISystem.CurrentGlobalGameData.MusicVolume=3.0f;
 
                     // Update the slider.
@@ -364,7 +364,7 @@ public class UIOptionsWindow: UIWindow
                     // changes.
                     UISystem.SoundSystem.PlaySound(1);
                     
-                    UISystem.CurrentGlobalGameData.SoundEffectVolume+=0.1f;
+                    UISystem.CurrentGlobalGameData.SoundEffectVolume = (float)Math.Round(UISystem.CurrentGlobalGameData.SoundEffectVolume + 0.1f, 1);
                     if(UISystem.CurrentGlobalGameData.SoundEffectVolume > 3.0f) UISystem.CurrentGlobalGameData.SoundEffectVolume=3.0f;
 
                     // Update the slider.
@@ -384,7 +384,7 @@ public class UIOptionsWindow: UIWindow
                     {                    
                     ThumbstickTimer=0.05f;
 
-                    UISystem.CurrentPlayerData.Sensitivity+=0.1f;
+                    UISystem.CurrentPlayerData.Sensitivity = (float)Math.Round(UISystem.CurrentPlayerData.Sensitivity + 0.1f, 1);
                     if(UISystem.CurrentPlayerData.Sensitivity > 1.5f) 
                         UISystem.CurrentPlayerData.Sensitivity=1.5f;
 
@@ -403,13 +403,13 @@ public class UIOptionsWindow: UIWindow
             {
             if(Selection==Selections.Music)
                 {                
-                // Float subtraction can leave a tiny positive or negative remainder, so the value
-                // is clamped at zero.
+                // The steps are rounded to tenths, so the value lands on zero exactly and the
+                // guard stops there.
                 if(UISystem.CurrentGlobalGameData.MusicVolume > 0.0f)
                     {                    
                     ThumbstickTimer=0.05f;
 
-                    UISystem.CurrentGlobalGameData.MusicVolume-=0.1f;
+                    UISystem.CurrentGlobalGameData.MusicVolume = (float)Math.Round(UISystem.CurrentGlobalGameData.MusicVolume - 0.1f, 1);
                     if(UISystem.CurrentGlobalGameData.MusicVolume < 0.0f) UISystem.CurrentGlobalGameData.MusicVolume=0.0f;
 
                     // Update the slider.
@@ -433,7 +433,7 @@ public class UIOptionsWindow: UIWindow
                     
                     UISystem.SoundSystem.PlaySound(1);
                     
-                    UISystem.CurrentGlobalGameData.SoundEffectVolume-=0.1f;
+                    UISystem.CurrentGlobalGameData.SoundEffectVolume = (float)Math.Round(UISystem.CurrentGlobalGameData.SoundEffectVolume - 0.1f, 1);
                     if(UISystem.CurrentGlobalGameData.SoundEffectVolume < 0.0f) UISystem.CurrentGlobalGameData.SoundEffectVolume=0.0f;
 
                     // Update the slider.
@@ -456,7 +456,7 @@ public class UIOptionsWindow: UIWindow
                     {                    
                     ThumbstickTimer=0.05f;
 
-                    UISystem.CurrentPlayerData.Sensitivity-=0.1f;
+                    UISystem.CurrentPlayerData.Sensitivity = (float)Math.Round(UISystem.CurrentPlayerData.Sensitivity - 0.1f, 1);
                     if(UISystem.CurrentPlayerData.Sensitivity < 0.5f) 
                         UISystem.CurrentPlayerData.Sensitivity=0.5f;
 

@@ -292,9 +292,10 @@ namespace UILibrary
         public override bool Update(float TimePassed)
         {
             // While the options wizard is open, it takes over updating, and Draw hands over to it
-            // too.
+            // too. A box it opens goes on the window stack, which alone takes input until it closes.
             if (ChangeOptions != null)
             {
+                if (UISystem.Windows.Count > 0) return true;
                 return ChangeOptions.Update(TimePassed);
             }
 

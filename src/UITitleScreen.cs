@@ -599,7 +599,7 @@ namespace UILibrary
                 }
                 else
                 {
-                    UIShowMarketPlace BUY = new UIShowMarketPlace(BuyMeHandler, UISystem.ActiveController);
+                    UIShowMarketPlace BUY = new UIShowMarketPlace(BuyMeHandler, UISystem.InputSystem.LastControllerPressed);
                     UISystem.Windows.Push(BUY);
                 }
             }

@@ -129,11 +129,12 @@ namespace UILibrary.Tests
                 H.Press(Buttons.B);
                 Assert.IsType<UITitleScreen>(Assert.Single(UISystem.Windows));
 
-                H.Press(Buttons.Back);
+                // Back on pad two, after pad one's A: the buy screen and its box are pad two's.
+                H.Press(Buttons.Back, PlayerIndex.Two);
                 Assert.IsType<UIShowMarketPlace>(UISystem.Windows.ElementAt(1));
-                H.Press(Buttons.B);
+                H.Press(Buttons.B, PlayerIndex.Two);
                 Assert.IsType<UIMessageBox>(Top);
-                H.Press(Buttons.A);
+                H.Press(Buttons.A, PlayerIndex.Two);
                 Assert.True(H.Got(UIMessages.ExitGameRequested));
             }
         }
@@ -157,7 +158,7 @@ namespace UILibrary.Tests
         }
 
         [Fact]
-        public void OptionsAfterSignIn_SensitivityStopsAtTheTop_AndIsSaved()
+        public void OptionsAfterSignIn_EachRowStepsByTenthsToBothEnds_AndIsSaved()
         {
             using (var H = new Host())
             {
@@ -170,15 +171,22 @@ namespace UILibrary.Tests
                 Assert.IsType<UIOptionsWindow>(Top);
                 Assert.NotNull(UISystem.CurrentPlayerData.Device);
 
-                H.Press(Buttons.DPadDown);
-                H.Press(Buttons.DPadDown);
-                // A second of stick: five steps reach 1.5, the rest are held at the top.
-                Hold(H, 60, new Vector2(1, 0));
-                Assert.Single(H.Messages, m => m.Message == UIMessages.OptionsScreenSensitivityChanged && m.Data1 == 15);
+                // Each row from 1.0, stick held right and then left past both ends: every tenth
+                // is sent once, each end once and nothing past it.
+                H.Messages.Clear();
+                var Rows = new[] { (UIMessages.OptionsScreenMusicVolumeChanged, 30, 0), (UIMessages.OptionsScreenSoundVolumeChanged, 30, 0), (UIMessages.OptionsScreenSensitivityChanged, 15, 5) };
+                foreach (var (Message, High, Low) in Rows)
+                {
+                    Hold(H, 120, new Vector2(1, 0));
+                    Hold(H, 180, new Vector2(-1, 0));
+                    var Sent = H.Messages.Where(m => m.Message == Message).Select(m => m.Data1);
+                    Assert.Equal(Enumerable.Range(11, High - 10).Concat(Enumerable.Range(Low, High - Low).Reverse()), Sent);
+                    H.Press(Buttons.DPadDown);
+                }
 
                 H.Press(Buttons.B);
                 Assert.True(H.Got(UIMessages.OptionsScreenFinished));
-                Assert.Equal(1.5f, PlayerData.Load(UISystem.CurrentPlayerData.Device).Sensitivity);
+                Assert.Equal(0.5f, PlayerData.Load(UISystem.CurrentPlayerData.Device).Sensitivity);
             }
         }
 
@@ -251,7 +259,7 @@ namespace UILibrary.Tests
         }
 
         [Fact]
-        public void RaceEndVenueSetup_OnSignInChange_SendsExitToTitleRequested()
+        public void RaceEndVenueSetup_TrialBoxAloneTakesInput_SignInChangeSendsExitToTitleRequested()
         {
             using (var H = new Host())
             {
@@ -259,6 +267,17 @@ namespace UILibrary.Tests
                 H.Frames(60);
                 H.Press(Buttons.X);
                 Assert.NotNull(UIRaceComplete.ChangeOptions);
+
+                // In trial, A on a locked mode opens a box; it alone takes input until its Cancel.
+                H.Press(Buttons.DPadRight);
+                H.Press(Buttons.A);
+                Assert.IsType<UIMessageBox>(Assert.Single(UISystem.Windows));
+                H.Press(Buttons.DPadRight);
+                H.Press(Buttons.A);
+                Assert.Single(UISystem.Windows);
+                H.Press(Buttons.B);
+                Assert.Empty(UISystem.Windows);
+                Assert.Equal(new[] { 1 }, H.Messages.Where(m => m.Message == UIMessages.WizardLocationChanged).Skip(1).Select(m => m.Data1));
 
                 Guide.ShowSignIn(1, false);
                 H.Frames(1);

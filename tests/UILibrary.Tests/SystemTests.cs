@@ -204,6 +204,36 @@ namespace UILibrary.Tests
                     H.UI.SetHUDType(Options_GameType.FreeFlight);
                 }
             }
+
+            // A left player (2) and waiting ones (3, 5) sorted between active players neither
+            // share nor step their ranks, whether the highest score leads (Pickups) or the lowest (Race).
+            float[] Mixed = { 50, 30, 50, 10, 10, 30 };
+            foreach (var (Type, Ranks) in new[] { (Options_GameType.Pickups, new[] { 1, 2, 0, 5, 3, 4 }), (Options_GameType.Race, new[] { 3, 2, 0, 4, 1, 5 }) })
+            {
+                using (var H = new Host())
+                {
+                    try
+                    {
+                        H.UI.SetHUDType(Type);
+                        H.UI.OpenHUD(H.Handler, 0);
+                        for (int p = 0; p < 6; p++)
+                        {
+                            H.UI.HUDAddPlayer(p, "Pilot" + p, null, 0, p == 0);
+                            H.UI.HUDSetPlayerScore(p, Mixed[p]);
+                        }
+                        H.UI.HUDRemovePlayer(2);
+                        H.UI.HUDSetPlayerActive(3, false);
+                        H.UI.HUDSetPlayerActive(5, false);
+                        H.Frames(3);
+                        foreach (int p in new[] { 0, 1, 3, 4, 5 })
+                            Assert.Same(UISystem.Content.Load<Texture2D>("HUD\\Rank" + Ranks[p]), RankIcon(p));
+                    }
+                    finally
+                    {
+                        H.UI.SetHUDType(Options_GameType.FreeFlight);
+                    }
+                }
+            }
         }
 
         [Fact]
