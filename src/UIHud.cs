@@ -463,8 +463,7 @@ namespace UILibrary
             NameplatesX = 1152 - NameplatesX;
             
             int CurNamePlate = 0;
-            float LastScore = 0f;
-            bool FirstPlayer = true;
+            PlayerInGameInfo LastRanked = null;
             for (int i = 0; i < 8; i++)
             {                    
                 if (PlayersInGameInfoSorted[i].IsPlaying == false)
@@ -472,24 +471,12 @@ namespace UILibrary
                 if (PlayersInGameInfoSorted[i].IsActive == false)
                     continue;
 
-                // The rank goes up only when this score is strictly worse than the last ranked
-                // player's, so ties share a rank and the players skipped in between count for
-                // nothing. For example, scores 50, 50, 30 get ranks 1, 1, 2.
-                if (FirstPlayer == false)
-                {
-                    if (ReverseSort == false)
-                    {
-                        if (PlayersInGameInfoSorted[i].Score < LastScore)
-                            RankToDisplay++;
-                    }
-                    else
-                    {
-                        if (PlayersInGameInfoSorted[i].Score > LastScore)
-                            RankToDisplay++;
-                    }
-                }
-                FirstPlayer = false;
-                LastScore = PlayersInGameInfoSorted[i].Score;
+                // The rank goes up only when this player sorts strictly after the last ranked
+                // one, so ties share a rank and the players skipped in between count for nothing.
+                // For example, scores 50, 50, 30 get ranks 1, 1, 2.
+                if (LastRanked != null && PlayersInGameInfoSorted[i].CompareTo(LastRanked) > 0)
+                    RankToDisplay++;
+                LastRanked = PlayersInGameInfoSorted[i];
                 NamePlates[PlayersInGameInfoSorted[i].PlayerNumber].SetRank(RankToDisplay);
                 
                 if (ShowAllNamePlates)
@@ -512,9 +499,9 @@ namespace UILibrary
             }
             // Inactive players always rank after every active player, starting one rank past the
             // last active rank.
-            if (FirstPlayer == false)
+            if (LastRanked != null)
                 RankToDisplay++;
-            FirstPlayer = true;
+            LastRanked = null;
 
             // This second pass places inactive but still playing players after all active ones. It
             // uses the same tie and layout rules.
@@ -525,21 +512,9 @@ namespace UILibrary
                 if (PlayersInGameInfoSorted[i].IsActive == true)
                     continue;
 
-                if (FirstPlayer == false)
-                {
-                    if (ReverseSort == false)
-                    {
-                        if (PlayersInGameInfoSorted[i].Score < LastScore)
-                            RankToDisplay++;
-                    }
-                    else
-                    {
-                        if (PlayersInGameInfoSorted[i].Score > LastScore)
-                            RankToDisplay++;
-                    }
-                }
-                FirstPlayer = false;
-                LastScore = PlayersInGameInfoSorted[i].Score;
+                if (LastRanked != null && PlayersInGameInfoSorted[i].CompareTo(LastRanked) > 0)
+                    RankToDisplay++;
+                LastRanked = PlayersInGameInfoSorted[i];
                 NamePlates[PlayersInGameInfoSorted[i].PlayerNumber].SetRank(RankToDisplay);
               
                 if (ShowAllNamePlates)
