@@ -53,15 +53,16 @@ namespace UILibrary
                 // Get the path of the save game.
                 string filename = System.IO.Path.Combine(container.Path, "Global Data");
 
-                // Open the file, creating it if necessary.
-                Stream stream = File.Create(filename);
+                // Open the file, creating it if necessary. It is closed even if writing fails.
+                using (Stream stream = File.Create(filename))
+                {
+                    // Convert the object to XML data and put it in the stream.
+                    XmlSerializer serializer = new XmlSerializer(typeof(GlobalGameData));
+                    serializer.Serialize(stream, this);
 
-                // Convert the object to XML data and put it in the stream.
-                XmlSerializer serializer = new XmlSerializer(typeof(GlobalGameData));
-                serializer.Serialize(stream, this);
-
-                // Close the file.
-                stream.Close();
+                    // Close the file.
+                    stream.Close();
+                }
             }
             catch { }
 
@@ -135,18 +136,21 @@ namespace UILibrary
                 // Get the path of the save game.
                 string filename = System.IO.Path.Combine(container.Path, "Global Data");
 
-                // Open the file.
-                Stream stream = File.OpenRead(filename);
+                // Open the file. The file and the container are closed even if the data is
+                // unreadable.
+                using (container)
+                using (Stream stream = File.OpenRead(filename))
+                {
+                    // Read the data from the file.
+                    XmlSerializer serializer = new XmlSerializer(typeof(GlobalGameData));
+                    GlobalGameData GGD = (GlobalGameData)serializer.Deserialize(stream);
 
-                // Read the data from the file.
-                XmlSerializer serializer = new XmlSerializer(typeof(GlobalGameData));
-                GlobalGameData GGD = (GlobalGameData)serializer.Deserialize(stream);
+                    // Close the file.
+                    stream.Close();
+                    container.Dispose();
 
-                // Close the file.
-                stream.Close();
-                container.Dispose();
-
-                return GGD;
+                    return GGD;
+                }
             }
             catch (Exception)
             {

@@ -132,11 +132,13 @@ namespace UILibrary
             {
                 string FilePath = System.IO.Path.Combine(SC.Path, "Player Data");
 
-                //Serialize savedata class to XML
-                Stream Writer = File.Create(FilePath);
-                XmlSerializer SerializeMe = new XmlSerializer(typeof(PlayerData));
-                SerializeMe.Serialize(Writer, this);
-                Writer.Close();
+                //Serialize savedata class to XML; the file is closed even if writing fails
+                using (Stream Writer = File.Create(FilePath))
+                {
+                    XmlSerializer SerializeMe = new XmlSerializer(typeof(PlayerData));
+                    SerializeMe.Serialize(Writer, this);
+                    Writer.Close();
+                }
             }
             catch (Exception Ex)
             {
@@ -208,13 +210,17 @@ namespace UILibrary
             {
                 StorageContainer SC = Storage.OpenContainer("RC Airplane Challenge");
                 string FilePath = System.IO.Path.Combine(SC.Path, "Player Data");
-                Stream Reader = File.OpenRead(FilePath);
-                XmlSerializer SerializeMe = new XmlSerializer(typeof(PlayerData));
-                PlayerData Data;
-                Data = (PlayerData)SerializeMe.Deserialize(Reader);
-                Reader.Close();
-                SC.Dispose();
-                return Data;
+                // The file and the container are closed even if the data is unreadable.
+                using (SC)
+                using (Stream Reader = File.OpenRead(FilePath))
+                {
+                    XmlSerializer SerializeMe = new XmlSerializer(typeof(PlayerData));
+                    PlayerData Data;
+                    Data = (PlayerData)SerializeMe.Deserialize(Reader);
+                    Reader.Close();
+                    SC.Dispose();
+                    return Data;
+                }
             }
             catch (Exception)
             {

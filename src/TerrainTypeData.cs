@@ -121,10 +121,13 @@ namespace UILibrary
                 Stream File;
                 XmlSerializer Serializer;
                 TerrainTypeData LoadedData;
-                File = System.IO.File.OpenRead(FileToOpen);
-                Serializer = new XmlSerializer(typeof(TerrainTypeData));
-                LoadedData = (TerrainTypeData)Serializer.Deserialize(File);
-                File.Close();
+                // The file is closed even if its content is unreadable.
+                using (File = System.IO.File.OpenRead(FileToOpen))
+                {
+                    Serializer = new XmlSerializer(typeof(TerrainTypeData));
+                    LoadedData = (TerrainTypeData)Serializer.Deserialize(File);
+                    File.Close();
+                }
 
                 return LoadedData;
             }

@@ -35,9 +35,18 @@ namespace UILibrary
 
         public override bool Update(float TimePassed)
         {
-            // A sign-in change returns to the title screen, as the other wizard screens do.
+            // A sign-in change returns to the title screen and releases the content, as the other
+            // wizard screens do.
             if (UISystem.SignInChanged)
             {
+                try
+                {
+                    Content.Unload();
+                    Content.Dispose();
+                }
+                catch
+                {
+                }
                 UISystem.Windows.Pop();
                 Callback(this.GUID, UIMessages.ExitToTitleRequested, 0, 0);
                 return false;

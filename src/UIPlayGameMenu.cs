@@ -193,9 +193,18 @@ namespace UILibrary
         {
             UIMessageBox MessageBox;
 
-            // A sign-in change drops straight back to the title, whatever state the menu is in.
+            // A sign-in change drops straight back to the title, whatever state the menu is in,
+            // and releases the window's content as every other way out does.
             if (UISystem.SignInChanged)
             {
+                try
+                {
+                    Content.Unload();
+                    Content.Dispose();
+                }
+                catch
+                {
+                }
                 UISystem.Windows.Pop();
                 Callback(this.GUID, UIMessages.ExitToTitleRequested, 0, 0);
                 return false;

@@ -65,7 +65,7 @@ namespace UILibrary
             else
             {
                 AButton.SetUp(1004 - UISystem.GetTextLength(6, "Play Again") - 20 - 20, 528, "MessageBoxes\\Button32A");
-                AButton.SetCaption("Start", UIPictureWindow.CaptionTypes.Right, 6, Color.LightYellow);
+                AButton.SetCaption("Play Again", UIPictureWindow.CaptionTypes.Right, 6, Color.LightYellow);
             }
             // The B button uses half of the A-button offset, which puts it roughly mid-screen.
             BButton.SetUp((1004 - UISystem.GetTextLength(6, "Quit") - 20 - 20) / 2, 528, "MessageBoxes\\Button32B");

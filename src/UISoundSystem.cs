@@ -205,6 +205,7 @@ namespace UILibrary
             try
             {
                 BackgroundMusic.Stop(AudioStopOptions.AsAuthored);
+                BackgroundMusic.Dispose();
             }
             catch
             {
@@ -220,9 +221,10 @@ namespace UILibrary
             if (!SoundSystemReady) return;
             if (BackgroundMusic == null) return;
 
-            // Unlike the overload without an end sound, this one disposes the cue and has no try
-            // block.
-            BackgroundMusic.Stop(AudioStopOptions.AsAuthored);
+            // Music that ended on its own was already disposed by Update, so only a live cue is
+            // stopped; the end sound plays either way.
+            if (!BackgroundMusic.IsDisposed)
+                BackgroundMusic.Stop(AudioStopOptions.AsAuthored);
             BackgroundMusic.Dispose();
             BackgroundMusic = null;
             Sounds[BackgroundMusicNumber].LastPlayedCue = null;
@@ -327,7 +329,8 @@ namespace UILibrary
             if (IncludeMusic)
             {
                 //PAUSE BACKGROUND MUSIC
-                if (BackgroundMusic != null)
+                // Music that ended on its own was already disposed by Update and is left alone.
+                if (BackgroundMusic != null && !BackgroundMusic.IsDisposed)
                 {
                     if (BackgroundMusic.IsPlaying)
                         BackgroundMusic.Pause();
@@ -361,7 +364,7 @@ namespace UILibrary
             //Continue Background
             if (IncludeMusic)
             {
-                if (BackgroundMusic != null)
+                if (BackgroundMusic != null && !BackgroundMusic.IsDisposed)
                 {
                     if (BackgroundMusic.IsPaused)
                         BackgroundMusic.Resume();
@@ -396,6 +399,7 @@ namespace UILibrary
                     // the next PlayBackgroundMusic starts the only track.
                     if (!BackgroundMusic.IsDisposed)
                         BackgroundMusic.Stop(AudioStopOptions.AsAuthored);
+                    BackgroundMusic.Dispose();
                     BackgroundMusic = null;
                     Sounds[BackgroundMusicNumber].LastPlayedCue = null;
                 }
@@ -448,6 +452,7 @@ namespace UILibrary
             {
                 if (Sounds3D[Which].PlayCue.IsPlaying)
                     Sounds3D[Which].PlayCue.Stop(AudioStopOptions.Immediate);
+                Sounds3D[Which].PlayCue.Dispose();
                 Sounds3D[Which].PlayCue = null;
             }
 
@@ -470,6 +475,7 @@ namespace UILibrary
             {
                 if (Sounds3D[Which].PlayCue.IsPlaying)
                     Sounds3D[Which].PlayCue.Stop(AudioStopOptions.Immediate);
+                Sounds3D[Which].PlayCue.Dispose();
                 Sounds3D[Which].PlayCue = null;
             }
 

@@ -62,13 +62,15 @@ namespace UILibrary
             // Indexed [z, x] with rows first, so callers must index height by row, then column.
             float[,] data = new float[Height, Width];
             // Throws if the file is missing; a file shorter than Width * Height * 2 bytes throws
-            // EndOfStreamException. The stream is not closed here.
+            // EndOfStreamException. The reader closes the stream in either case.
             System.IO.FileStream s = new System.IO.FileStream(Name, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-            System.IO.BinaryReader b = new System.IO.BinaryReader(s, System.Text.Encoding.UTF8);
-            for (int z = 0; z < Height; z++)
+            using (System.IO.BinaryReader b = new System.IO.BinaryReader(s, System.Text.Encoding.UTF8))
             {
-                for (int x = 0; x < Width; x++)
-                    data[z, x] = (float)b.ReadUInt16();
+                for (int z = 0; z < Height; z++)
+                {
+                    for (int x = 0; x < Width; x++)
+                        data[z, x] = (float)b.ReadUInt16();
+                }
             }
             return data;
         }

@@ -344,10 +344,18 @@ namespace UILibrary
         {
             UIFlightStyleSelect Dialog;
 
-            // If the sign-in changes, the screen closes at once with no fade and reports a return
-            // to the title.
+            // If the sign-in changes, the screen closes at once with no fade, releases its content
+            // and reports a return to the title.
             if (UISystem.SignInChanged)
             {
+                try
+                {
+                    Content.Unload();
+                    Content.Dispose();
+                }
+                catch
+                {
+                }
                 UISystem.Windows.Pop();
                 Callback(GUID, UIMessages.ExitToTitleRequested, 0, 0);
                 return false;

@@ -357,9 +357,18 @@ namespace UILibrary
         {
             // A sign-in change leaves at once to the title screen. This check runs before the host
             // and fade handling, so it wins even while a host start is pending. In RaceEnd mode
-            // the window is held by the race-complete screen, not by the window stack.
+            // the window is held by the race-complete screen, not by the window stack. Its content
+            // is released, as on the other ways out.
             if (UISystem.SignInChanged == true)
             {
+                try
+                {
+                    Content.Unload();
+                    Content.Dispose();
+                }
+                catch
+                {
+                }
                 if (SetupMode == VenueSetupMode.RaceEnd) UIRaceComplete.ChangeOptions = null;
                 else UISystem.Windows.Pop();
                 Callback(GUID, UIMessages.ExitToTitleRequested, 0, 0);

@@ -178,10 +178,6 @@ namespace UILibrary
         {
             string FinalName = "Rankings" + Which.ToString();
 
-            // Cleared before any storage check, so a missing device or a failed write still marks
-            // the data as saved.
-            Changed = false;
-
 
             StorageDevice MyDevice = UISystem.GlobalSettingsDevice;
             if (MyDevice == null) return;
@@ -207,11 +203,15 @@ namespace UILibrary
                 XmlSerializer Serializer;
 
                 // File.Create overwrites any earlier rankings for this level. Write errors are
-                // ignored.
-                File = System.IO.File.Create(FileName);
-                Serializer = new XmlSerializer(typeof(WorldStatsClass));
-                Serializer.Serialize(File, this);
-                File.Close();
+                // ignored, and the file is closed even then. Only a finished write marks the data
+                // as saved, so a missing device or a failed write leaves it changed.
+                using (File = System.IO.File.Create(FileName))
+                {
+                    Serializer = new XmlSerializer(typeof(WorldStatsClass));
+                    Serializer.Serialize(File, this);
+                    File.Close();
+                }
+                Changed = false;
             }
             catch
             {
@@ -302,12 +302,14 @@ namespace UILibrary
 
                     string FileName = Path.Combine(MyContainer.Path, FinalName);
 
-                    Stream File = System.IO.File.OpenRead(FileName);
+                    // The file is closed even if the data is unreadable.
+                    using (Stream File = System.IO.File.OpenRead(FileName))
+                    {
+                        XmlSerializer LoadSave = new XmlSerializer(typeof(WorldStatsClass));
+                        NuData = (WorldStatsClass)LoadSave.Deserialize(File);
 
-                    XmlSerializer LoadSave = new XmlSerializer(typeof(WorldStatsClass));
-                    NuData = (WorldStatsClass)LoadSave.Deserialize(File);
-
-                    File.Close();
+                        File.Close();
+                    }
                     MyContainer.Dispose();
                 }
                 catch

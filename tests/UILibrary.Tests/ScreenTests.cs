@@ -162,31 +162,48 @@ namespace UILibrary.Tests
         {
             using (var H = new Host())
             {
-                Guide.SimulateTrialMode = false;
-                H.UI.OpenTitleScreen(H.Handler);
-                for (int i = 0; i < 3; i++)
-                    H.Press(Buttons.DPadRight);
-                H.Press(Buttons.A);
-                H.Press(Buttons.A);
-                Assert.IsType<UIOptionsWindow>(Top);
-                Assert.NotNull(UISystem.CurrentPlayerData.Device);
-
-                // Each row from 1.0, stick held right and then left past both ends: every tenth
-                // is sent once, each end once and nothing past it.
-                H.Messages.Clear();
-                var Rows = new[] { (UIMessages.OptionsScreenMusicVolumeChanged, 30, 0), (UIMessages.OptionsScreenSoundVolumeChanged, 30, 0), (UIMessages.OptionsScreenSensitivityChanged, 15, 5) };
-                foreach (var (Message, High, Low) in Rows)
+                try
                 {
-                    Hold(H, 120, new Vector2(1, 0));
-                    Hold(H, 180, new Vector2(-1, 0));
-                    var Sent = H.Messages.Where(m => m.Message == Message).Select(m => m.Data1);
-                    Assert.Equal(Enumerable.Range(11, High - 10).Concat(Enumerable.Range(Low, High - Low).Reverse()), Sent);
-                    H.Press(Buttons.DPadDown);
-                }
+                    // Unreadable saved files give the defaults and are written anew on the way out.
+                    string Saves = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(H.StorageRoot, "RC Airplane Challenge")).FullName;
+                    System.IO.File.WriteAllText(System.IO.Path.Combine(Saves, "Global Data"), "<GlobalGameData>");
+                    System.IO.File.WriteAllText(System.IO.Path.Combine(Saves, "Player Data"), "<PlayerData>");
+                    var Device = Guide.EndShowStorageDeviceSelector(Guide.BeginShowStorageDeviceSelector(null, null));
+                    H.UI.SetGlobalSettingsDevice(Device);
+                    Assert.Equal(1.0f, UISystem.CurrentGlobalGameData.MusicVolume);
 
-                H.Press(Buttons.B);
-                Assert.True(H.Got(UIMessages.OptionsScreenFinished));
-                Assert.Equal(0.5f, PlayerData.Load(UISystem.CurrentPlayerData.Device).Sensitivity);
+                    Guide.SimulateTrialMode = false;
+                    H.UI.OpenTitleScreen(H.Handler);
+                    for (int i = 0; i < 3; i++)
+                        H.Press(Buttons.DPadRight);
+                    H.Press(Buttons.A);
+                    H.Press(Buttons.A);
+                    Assert.IsType<UIOptionsWindow>(Top);
+                    Assert.NotNull(UISystem.CurrentPlayerData.Device);
+                    Assert.Equal(1.0f, UISystem.CurrentPlayerData.Sensitivity);
+
+                    // Each row from 1.0, stick held right and then left past both ends: every tenth
+                    // is sent once, each end once and nothing past it.
+                    H.Messages.Clear();
+                    var Rows = new[] { (UIMessages.OptionsScreenMusicVolumeChanged, 30, 0), (UIMessages.OptionsScreenSoundVolumeChanged, 30, 0), (UIMessages.OptionsScreenSensitivityChanged, 15, 5) };
+                    foreach (var (Message, High, Low) in Rows)
+                    {
+                        Hold(H, 120, new Vector2(1, 0));
+                        Hold(H, 180, new Vector2(-1, 0));
+                        var Sent = H.Messages.Where(m => m.Message == Message).Select(m => m.Data1);
+                        Assert.Equal(Enumerable.Range(11, High - 10).Concat(Enumerable.Range(Low, High - Low).Reverse()), Sent);
+                        H.Press(Buttons.DPadDown);
+                    }
+
+                    H.Press(Buttons.B);
+                    Assert.True(H.Got(UIMessages.OptionsScreenFinished));
+                    Assert.Equal(0.5f, PlayerData.Load(UISystem.CurrentPlayerData.Device).Sensitivity);
+                    Assert.Equal(0.0f, GlobalGameData.Load(Device).MusicVolume);
+                }
+                finally
+                {
+                    UISystem.GlobalSettingsDevice = null;
+                }
             }
         }
 

@@ -155,6 +155,13 @@ namespace UILibrary.Tests
                 Assert.False(Sound.IsMusicPlaying());
                 Sound.PlayBackgroundMusic(Music);
                 Assert.True(Sound.IsMusicPlaying());
+
+                // Music that ends on its own is disposed by the frame update; stopping it then
+                // still plays the end sound.
+                Host.Field<Cue>(Sound, "BackgroundMusic").Stop(AudioStopOptions.AsAuthored);
+                H.Frames(1);
+                Sound.StopBackgroundMusic((int)Sounds.AwardGot);
+                Assert.True(Sound.IsSoundPlaying((int)Sounds.AwardGot));
             }
         }
 
