@@ -357,8 +357,9 @@ namespace UILibrary
         {
             // A sign-in change leaves at once to the title screen. This check runs before the host
             // and fade handling, so it wins even while a host start is pending. In RaceEnd mode
-            // the window is held by the race-complete screen, not by the window stack. Its content
-            // is released, as on the other ways out.
+            // the window is held by the race-complete screen, not by the window stack, and that
+            // screen closes too, as its own Quit does. The content is released, as on the other
+            // ways out.
             if (UISystem.SignInChanged == true)
             {
                 try
@@ -369,7 +370,11 @@ namespace UILibrary
                 catch
                 {
                 }
-                if (SetupMode == VenueSetupMode.RaceEnd) UIRaceComplete.ChangeOptions = null;
+                if (SetupMode == VenueSetupMode.RaceEnd)
+                {
+                    UIRaceComplete.ChangeOptions = null;
+                    UISystem.RaceComplete = null;
+                }
                 else UISystem.Windows.Pop();
                 Callback(GUID, UIMessages.ExitToTitleRequested, 0, 0);
                 return false;
@@ -734,19 +739,20 @@ namespace UILibrary
 
                 // Hosting only sends the request and waits. UIWizardVenueSetup.Command is static,
                 // so the host code reports the outcome by setting it, and that is read at the top
-                // of Update.
+                // of Update. The wait starts before the request, so an outcome reported from
+                // within the handler is kept.
                 if (SetupMode == VenueSetupMode.HostPublicGame)
                 {
-                    Callback(GUID, UIMessages.StartHostPublic, SelectedLocationNumber, 0);
                     IsStartingHost = true;
                     Command = VenueSetupCommands.None;
+                    Callback(GUID, UIMessages.StartHostPublic, SelectedLocationNumber, 0);
                     return true;
                 }
                 else if (SetupMode == VenueSetupMode.HostPrivateGame)
                 {
-                    Callback(GUID, UIMessages.StartHostPrivate, SelectedLocationNumber, 0);
                     IsStartingHost = true;
                     Command = VenueSetupCommands.None;
+                    Callback(GUID, UIMessages.StartHostPrivate, SelectedLocationNumber, 0);
                     return true;
                 }
                 else if (SetupMode == VenueSetupMode.RaceEnd)

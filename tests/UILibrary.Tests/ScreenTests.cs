@@ -300,6 +300,36 @@ namespace UILibrary.Tests
                 H.Frames(1);
                 Assert.True(H.Got(UIMessages.ExitToTitleRequested));
                 Assert.Null(UIRaceComplete.ChangeOptions);
+                Assert.Null(UISystem.RaceComplete);
+            }
+        }
+
+        [Fact]
+        public void HostGame_OutcomeReportedWithinTheRequest_LeavesTheVenueSetup()
+        {
+            using (var H = new Host())
+            {
+                Guide.SimulateTrialMode = false;
+                Guide.ShowSignIn(1, false);
+                UISystem.CurrentPlayerData.SelectedFlightType = true;
+                H.UI.OpenWizard((Window, Message, Data1, Data2) =>
+                {
+                    H.Handler(Window, Message, Data1, Data2);
+                    if (Message == UIMessages.StartHostPublic || Message == UIMessages.StartHostPrivate)
+                        H.UI.SetHostGameStatus(true);
+                }, PlayerIndex.One);
+                H.Frames(20);
+                H.Press(Buttons.A);
+                H.Press(Buttons.DPadRight);
+                H.Press(Buttons.DPadRight);
+                if (H.Messages.FindLast(m => m.Message == UIMessages.UsePlayerMatch || m.Message == UIMessages.UseSystemLink).Message == UIMessages.UsePlayerMatch)
+                    H.Press(Buttons.Y);
+                H.Press(Buttons.A);
+                H.Frames(60);
+                Assert.IsType<UIWizardVenueSetup>(Top);
+
+                H.Press(Buttons.A);
+                Assert.Empty(UISystem.Windows);
             }
         }
 
