@@ -75,10 +75,15 @@ namespace UILibrary.Tests
             }
         }
 
-        /// <summary>Leaves no gamer, HUD, results screen or paid game behind for the next test.</summary>
+        /// <summary>
+        /// Leaves no gamer, HUD, results screen, paid game or changed network choice behind for
+        /// the next test.
+        /// </summary>
         public void Dispose()
         {
             UI.CloseHUD();
+            // The game-mode menu keeps its network choice in a static; it starts on Xbox LIVE.
+            typeof(UIPlayGameMenu).GetField("UsePlayerMatch", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
             UISystem.RaceComplete = null;
             UISystem.TimedMessageBox = null;
             Guide.SimulateTrialMode = true;

@@ -304,28 +304,38 @@ namespace UILibrary.Tests
             }
         }
 
+        /// <summary>
+        /// Signs pad one in to the full game, opens the wizard and confirms the game mode that
+        /// many presses right of Single Player, over System Link: the stand-in's profiles may not
+        /// play on LIVE.
+        /// </summary>
+        private static void ChooseNetworkMode(Host H, UIMessageHandler Handler, int Rights)
+        {
+            Guide.SimulateTrialMode = false;
+            Guide.ShowSignIn(1, false);
+            UISystem.CurrentPlayerData.SelectedFlightType = true;
+            H.UI.OpenWizard(Handler, PlayerIndex.One);
+            H.Frames(20);
+            H.Press(Buttons.A);
+            for (int i = 0; i < Rights; i++)
+                H.Press(Buttons.DPadRight);
+            if (H.Messages.FindLast(m => m.Message == UIMessages.UsePlayerMatch || m.Message == UIMessages.UseSystemLink).Message == UIMessages.UsePlayerMatch)
+                H.Press(Buttons.Y);
+            H.Press(Buttons.A);
+            H.Frames(60);
+        }
+
         [Fact]
         public void HostGame_OutcomeReportedWithinTheRequest_LeavesTheVenueSetup()
         {
             using (var H = new Host())
             {
-                Guide.SimulateTrialMode = false;
-                Guide.ShowSignIn(1, false);
-                UISystem.CurrentPlayerData.SelectedFlightType = true;
-                H.UI.OpenWizard((Window, Message, Data1, Data2) =>
+                ChooseNetworkMode(H, (Window, Message, Data1, Data2) =>
                 {
                     H.Handler(Window, Message, Data1, Data2);
                     if (Message == UIMessages.StartHostPublic || Message == UIMessages.StartHostPrivate)
                         H.UI.SetHostGameStatus(true);
-                }, PlayerIndex.One);
-                H.Frames(20);
-                H.Press(Buttons.A);
-                H.Press(Buttons.DPadRight);
-                H.Press(Buttons.DPadRight);
-                if (H.Messages.FindLast(m => m.Message == UIMessages.UsePlayerMatch || m.Message == UIMessages.UseSystemLink).Message == UIMessages.UsePlayerMatch)
-                    H.Press(Buttons.Y);
-                H.Press(Buttons.A);
-                H.Frames(60);
+                }, 2);
                 Assert.IsType<UIWizardVenueSetup>(Top);
 
                 H.Press(Buttons.A);
@@ -346,20 +356,7 @@ namespace UILibrary.Tests
         {
             using (var H = new Host())
             {
-                Guide.SimulateTrialMode = false;
-                Guide.ShowSignIn(1, false);
-                UISystem.CurrentPlayerData.SelectedFlightType = true;
-                H.UI.OpenWizard(H.Handler, PlayerIndex.One);
-                H.Frames(20);
-                H.Press(Buttons.A);
-                for (int i = 0; i < 3; i++)
-                    H.Press(Buttons.DPadRight);
-                // The stand-in's profiles may not play on LIVE, so the join goes over System Link.
-                bool Live = H.Messages.FindLast(m => m.Message == UIMessages.UsePlayerMatch || m.Message == UIMessages.UseSystemLink).Message == UIMessages.UsePlayerMatch;
-                if (Live)
-                    H.Press(Buttons.Y);
-                H.Press(Buttons.A);
-                H.Frames(60);
+                ChooseNetworkMode(H, H.Handler, 3);
                 Assert.True(H.Got(UIMessages.JoinGameBeginSearch));
 
                 H.UI.SetJoinResults(new AvailableNetworkSessionCollection(new[]
@@ -377,9 +374,6 @@ namespace UILibrary.Tests
                 Assert.False(Host.Field<UIPictureWindow>(Join, "Well3").Visible);
 
                 H.Press(Buttons.B);
-                // The menu's network choice is static: leave it as found.
-                if (Live)
-                    H.Press(Buttons.Y);
             }
         }
 
