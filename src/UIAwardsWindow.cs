@@ -201,7 +201,7 @@ namespace UILibrary
             // same frame, but later frames skip it while the fade-out runs.
             if (UISystem.InputSystem.APressed(UISystem.ActiveController) || UISystem.InputSystem.BPressed(UISystem.ActiveController) || UISystem.InputSystem.StartPressed(UISystem.ActiveController) || UISystem.InputSystem.BackPressed(UISystem.ActiveController))
             {
-                UISystem.SoundSystem.PlaySound(0);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                 FadingOut = true;
             }            
 
@@ -210,7 +210,7 @@ namespace UILibrary
             {
                 if (UISystem.CurrentPlayerData.AwardsComplete[Selected + 1])
                 {
-                    UISystem.SoundSystem.PlaySound(0);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                     UISystem.CurrentPlayerData.FavoriteAward = Selected + 1;
 
                     // Sends the 1-based award number to the owner; the last argument is always 0.
@@ -239,7 +239,7 @@ namespace UILibrary
                 // give the same result.
                 if (Selected < 6) Selected += 6;
                 else Selected -= 6;
-                UISystem.SoundSystem.PlaySound(1);
+                UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 ThumbstickTimer = 0.25f;
                 UpdateAwardData();
             }
@@ -249,7 +249,7 @@ namespace UILibrary
             {
                 if (Selected > 5) Selected -= 6;
                 else Selected += 6;
-                UISystem.SoundSystem.PlaySound(1);
+                UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 ThumbstickTimer = 0.25f;
                 UpdateAwardData();
             }
@@ -262,13 +262,13 @@ namespace UILibrary
                 if (Selected < 11) 
                 {
                     Selected++;
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                 }
                 else
                 {
                     Selected = 0;
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                 }
                 UpdateAwardData();
@@ -280,13 +280,13 @@ namespace UILibrary
                 if (Selected > 0)
                 {
                     Selected--;
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                 }
                 else
                 {
                     Selected = 11;
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                 }
                 UpdateAwardData();

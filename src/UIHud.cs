@@ -430,7 +430,7 @@ namespace UILibrary
             if (UISystem.InputSystem.HasBackBeenPressedOnAnyController())
             {
                 ShowAllNamePlates = !ShowAllNamePlates;
-                UISystem.SoundSystem.PlaySound(0);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
             }
 
             for (int i = 0; i < 8; i++)
@@ -824,28 +824,28 @@ namespace UILibrary
                     Countdown[0].ScaleX = 1;
                     Countdown[0].ScaleY = 1;
                     Countdown[0].DrawColor = Color.White;
-                    UISystem.SoundSystem.PlaySound(4);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Go);
                     break;
                 case 1:
                     Countdown[1].SetVisible(true);
                     Countdown[1].ScaleX = 1;
                     Countdown[1].ScaleY = 1;
                     Countdown[1].DrawColor = Color.White;
-                    UISystem.SoundSystem.PlaySound(5);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Ready);
                     break;
                 case 2:
                     Countdown[2].SetVisible(true);
                     Countdown[2].ScaleX = 1;
                     Countdown[2].ScaleY = 1;
                     Countdown[2].DrawColor = Color.White;
-                    UISystem.SoundSystem.PlaySound(5);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Ready);
                     break;
                 case 3:
                     Countdown[3].SetVisible(true);
                     Countdown[3].ScaleX = 1;
                     Countdown[3].ScaleY = 1;
                     Countdown[3].DrawColor = Color.White;
-                    UISystem.SoundSystem.PlaySound(5);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Ready);
                     break;
                 default:
                     break;
@@ -906,7 +906,7 @@ namespace UILibrary
             // neither replays the sound nor extends the display.
             if (Notification_TooHigh.Visible == false)
             {
-                UISystem.SoundSystem.PlaySound(6);
+                UISystem.SoundSystem.PlaySound((int)Sounds.BadBeeps);
                 Notification_TooHigh.SetVisible(true);
                 Notification_TooHigh.SetWindowAlpha(1.0f);
                 NotificationTooHighWaitTimer = 1.0f;
@@ -921,7 +921,7 @@ namespace UILibrary
         {
             if (Notification_TooFar.Visible == false)
             {   
-                UISystem.SoundSystem.PlaySound(6);
+                UISystem.SoundSystem.PlaySound((int)Sounds.BadBeeps);
                 // The caption is set on every show because ShowLostControlNotification reuses this
                 // window with different text.
                 Notification_TooFar.SetCaption("Going Out of Range", UIPictureWindow.CaptionTypes.Right, 4, Color.Orange);
@@ -939,7 +939,7 @@ namespace UILibrary
         {
             // This shares the out-of-range window and timers. It always restarts, and while it is
             // visible it blocks out-of-range warnings.
-            UISystem.SoundSystem.PlaySound(6);
+            UISystem.SoundSystem.PlaySound((int)Sounds.BadBeeps);
             Notification_TooFar.SetCaption("Lost Control!", UIPictureWindow.CaptionTypes.Right, 4, Color.Red);
             Notification_TooFar.SetVisible(true);
             Notification_TooFar.SetWindowAlpha(1.0f);

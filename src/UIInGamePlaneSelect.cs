@@ -354,7 +354,7 @@ namespace UILibrary
                 if (SelectedPlaneModelButton < (MaxPlaneModels - 1))
                 {
                     SelectedPlaneModelButton++;
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                     // In the trial, locked planes can be browsed but no change message is sent for
                     // them, so a listener only ever hears about Bonanza or Stuka.
@@ -365,7 +365,7 @@ namespace UILibrary
                 {
                     // Wraps from the last model back to the first.
                     SelectedPlaneModelButton = 0;
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                     if (!Guide.IsTrialMode || SelectedPlaneModelButton == (int)Options_PlaneModels.Bonanza || SelectedPlaneModelButton == (int)Options_PlaneModels.Stuka)
                         Callback.Invoke(GUID, UIMessages.WizardPlaneModelChanged, SelectedPlaneModelButton, 0);
@@ -380,7 +380,7 @@ namespace UILibrary
                 if (SelectedPlaneModelButton > 0)
                 {
                     SelectedPlaneModelButton--;
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                     if (!Guide.IsTrialMode || SelectedPlaneModelButton == (int)Options_PlaneModels.Bonanza || SelectedPlaneModelButton == (int)Options_PlaneModels.Stuka)
                         Callback.Invoke(GUID, UIMessages.WizardPlaneModelChanged, SelectedPlaneModelButton, 0);
@@ -389,7 +389,7 @@ namespace UILibrary
                 {
                     // Wraps from the first model to the last.
                     SelectedPlaneModelButton = MaxPlaneModels - 1;
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                     if (!Guide.IsTrialMode || SelectedPlaneModelButton == (int)Options_PlaneModels.Bonanza || SelectedPlaneModelButton == (int)Options_PlaneModels.Stuka)
                         Callback.Invoke(GUID, UIMessages.WizardPlaneModelChanged, SelectedPlaneModelButton, 0);
@@ -438,11 +438,11 @@ namespace UILibrary
                 // open.
                 if (Guide.IsTrialMode && SelectedPlaneModelButton != (int)Options_PlaneModels.Bonanza && SelectedPlaneModelButton != (int)Options_PlaneModels.Stuka)
                 {
-                    UISystem.SoundSystem.PlaySound(6);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.BadBeeps);
                 }
                 else
                 {
-                    UISystem.SoundSystem.PlaySound(0);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
 
                     // Fade-out always starts from fully visible, whatever the fade-in had reached.
                     FadeTimer = 1f;

@@ -508,7 +508,7 @@ namespace UILibrary
                 // A Button
                 if (UISystem.InputSystem.APressed(Controller))
                 {
-                    UISystem.SoundSystem.PlaySound(0);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                     // The absolute index of the highlighted session; the caller uses it to pick
                     // the entry from availableSessions.
                     SessionToJoin = TopSelection + CurrentSelection;
@@ -533,14 +533,14 @@ namespace UILibrary
                             {
                                 TopSelection--;
                                 FillWells();
-                                UISystem.SoundSystem.PlaySound(1);
+                                UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                                 Timer = (250.0f / 1000.0f);
                             }
                             return true;
                         }
                         
                         CurrentSelection--;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         Timer = (250.0f / 1000.0f);
                     }
 
@@ -555,7 +555,7 @@ namespace UILibrary
                             {
                                 TopSelection++;
                                 FillWells();
-                                UISystem.SoundSystem.PlaySound(1);
+                                UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                                 Timer = (250.0f / 1000.0f);
                             }
                             return true;
@@ -568,7 +568,7 @@ namespace UILibrary
                             CurrentSelection--;
                         else
                         {
-                            UISystem.SoundSystem.PlaySound(1);
+                            UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                             Timer = (250.0f / 1000.0f);
                         }
 
@@ -594,14 +594,14 @@ namespace UILibrary
                                 {
                                     TopSelection--;
                                     FillWells();
-                                    UISystem.SoundSystem.PlaySound(1);
+                                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                                     Timer = (250.0f / 1000.0f);
                                 }
                                 return true;
                             }
 
                             CurrentSelection--;
-                            UISystem.SoundSystem.PlaySound(1);
+                            UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                             Timer = (250.0f / 1000.0f);
                         }
 
@@ -614,7 +614,7 @@ namespace UILibrary
                                 {
                                     TopSelection++;
                                     FillWells();
-                                    UISystem.SoundSystem.PlaySound(1);
+                                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                                     Timer = (250.0f / 1000.0f);
                                 }
                                 return true;
@@ -627,7 +627,7 @@ namespace UILibrary
                                 CurrentSelection--;
                             else
                             {
-                                UISystem.SoundSystem.PlaySound(1);
+                                UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                                 Timer = (250.0f / 1000.0f);
                             }
 

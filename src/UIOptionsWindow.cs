@@ -292,13 +292,13 @@ public class UIOptionsWindow: UIWindow
             if(Selection!=Selections.MAX-1)
                 {
                 Selection++;            
-                UISystem.SoundSystem.PlaySound(1);
+                UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 ThumbstickTimer=0.25f;
                 }
             else
                 {   
                 Selection=Selections.Music;            
-                UISystem.SoundSystem.PlaySound(1);
+                UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 ThumbstickTimer=0.25f;
                 }
 
@@ -312,7 +312,7 @@ public class UIOptionsWindow: UIWindow
             if(Selection!=Selections.Music)
                 {
                 Selection--;            
-                UISystem.SoundSystem.PlaySound(1);
+                UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 ThumbstickTimer=0.25f;
                 }
             else
@@ -320,7 +320,7 @@ public class UIOptionsWindow: UIWindow
 
                 // Moving up from Music wraps around to the last row.
                 Selection=Selections.EasyFlight;            
-                UISystem.SoundSystem.PlaySound(1);
+                UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 ThumbstickTimer=0.25f;
                 }
 
@@ -362,7 +362,7 @@ public class UIOptionsWindow: UIWindow
                     
                     // A sound plays on each step so the player can hear the effect volume as it
                     // changes.
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     
                     UISystem.CurrentGlobalGameData.SoundEffectVolume = (float)Math.Round(UISystem.CurrentGlobalGameData.SoundEffectVolume + 0.1f, 1);
                     if(UISystem.CurrentGlobalGameData.SoundEffectVolume > 3.0f) UISystem.CurrentGlobalGameData.SoundEffectVolume=3.0f;
@@ -431,7 +431,7 @@ public class UIOptionsWindow: UIWindow
                     {
                     ThumbstickTimer=0.05f;
                     
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     
                     UISystem.CurrentGlobalGameData.SoundEffectVolume = (float)Math.Round(UISystem.CurrentGlobalGameData.SoundEffectVolume - 0.1f, 1);
                     if(UISystem.CurrentGlobalGameData.SoundEffectVolume < 0.0f) UISystem.CurrentGlobalGameData.SoundEffectVolume=0.0f;
@@ -476,7 +476,7 @@ public class UIOptionsWindow: UIWindow
             // The exit path also runs on frames where navigation input moved the cursor above.
             // Both settings sets are saved here, and the player data is saved again after the
             // fade. FadeTimer 1 also ends a fade-in still running, as the pause menu closes.
-            UISystem.SoundSystem.PlaySound(0);
+            UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
             FadeTimer=1.0f;
             FadingOut=true;
             ExitMessage=UIMessages.OptionsScreenFinished;
@@ -489,7 +489,7 @@ public class UIOptionsWindow: UIWindow
             {                        
             // X toggles only the checkbox rows. On the Sensitivity row it just plays the sound and
             // refreshes.
-            UISystem.SoundSystem.PlaySound(0);
+            UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
             if(Selection==Selections.Music)
                 {
                 UISystem.CurrentGlobalGameData.MusicOn=!UISystem.CurrentGlobalGameData.MusicOn;

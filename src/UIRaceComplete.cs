@@ -360,7 +360,7 @@ namespace UILibrary
 
             if ((AButton.Visible) && (UISystem.InputSystem.APressed(UISystem.ActiveController)))
             {
-                UISystem.SoundSystem.PlaySound(0);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                 // Offline players and the host restart the round. A client only signals ready and
                 // stays on this screen.
                 if ((!Online) || (Host))
@@ -380,14 +380,14 @@ namespace UILibrary
                 // These flags are cleared before quitting to the title.
                 Online = false;
                 Host = false;
-                UISystem.SoundSystem.PlaySound(0);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                 ExitMessage = UIMessages.ExitToTitleRequested;
                 FadingOut = true;
             }
 
             if ((XButton.Visible) && (UISystem.InputSystem.XPressed(UISystem.ActiveController)))
             {
-                UISystem.SoundSystem.PlaySound(0);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                 ChangeOptions = new UIWizardVenueSetup(Callback, UISystem.ActiveController,
                                         UISystem.Content, UIWizardVenueSetup.VenueSetupMode.RaceEnd);
             }

@@ -262,7 +262,7 @@ namespace UILibrary
             // the pause menu closes.
             if ((UISystem.InputSystem.APressed(Controller)) || (UISystem.InputSystem.BPressed(Controller)) || (UISystem.InputSystem.StartPressed(Controller)) || (UISystem.InputSystem.BackPressed(Controller)))
             {
-                UISystem.SoundSystem.PlaySound(0);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                 FadeTimer = 1.0f;
                 FadingOut = true;
             }
@@ -274,7 +274,7 @@ namespace UILibrary
                 if (RankMode != RankModes.Race) RankMode--;
                 else RankMode = RankModes.BombDrop;
 
-                UISystem.SoundSystem.PlaySound(1);
+                UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 UpdateMode();
                 DisplayPageWithPlayer();
             }
@@ -286,7 +286,7 @@ namespace UILibrary
                 if (RankMode != RankModes.BombDrop) RankMode++;
                 else RankMode = RankModes.Race;
 
-                UISystem.SoundSystem.PlaySound(1);
+                UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                 UpdateMode();
                 DisplayPageWithPlayer();
             }
@@ -294,7 +294,7 @@ namespace UILibrary
             if (UISystem.InputSystem.APressed(Controller))
             {
                 DisplayPageWithPlayer();
-                UISystem.SoundSystem.PlaySound(0);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
             }
 
             // Counts update calls between page steps. While a direction is held, the page moves at
@@ -311,7 +311,7 @@ namespace UILibrary
                     if (CurrentPage < TotalPages)
                     {
                         CurrentPage++;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         SelectionTimer = 15;
                         DisplayCurrentPage();
                     }
@@ -322,7 +322,7 @@ namespace UILibrary
                     if (CurrentPage > 1)
                     {
                         CurrentPage--;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         SelectionTimer = 15;
                         DisplayCurrentPage();
                     }
@@ -333,7 +333,7 @@ namespace UILibrary
                     if (CurrentPage > 1)
                     {
                         CurrentPage--;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         SelectionTimer = 15;
                         DisplayCurrentPage();
                     }
@@ -344,7 +344,7 @@ namespace UILibrary
                     if (CurrentPage < TotalPages)
                     {
                         CurrentPage++;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         SelectionTimer = 15;
                         DisplayCurrentPage();
                     }

@@ -458,14 +458,14 @@ namespace UILibrary
                     if (SelectedPlaneModelButton < MaxPlaneModels - 1)
                     {
                         SelectedPlaneModelButton++;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardPlaneModelChanged, SelectedPlaneModelButton, 0);
                     }
                     else
                     {
                         SelectedPlaneModelButton = 0;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardPlaneModelChanged, SelectedPlaneModelButton, 0);
                     }
@@ -482,14 +482,14 @@ namespace UILibrary
                     if (SelectedPlaneModelButton > 0)
                     {
                         SelectedPlaneModelButton--;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardPlaneModelChanged, SelectedPlaneModelButton, 0);
                     }
                     else
                     {
                         SelectedPlaneModelButton = MaxPlaneModels - 1;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardPlaneModelChanged, SelectedPlaneModelButton, 0);
                     }
@@ -535,7 +535,7 @@ namespace UILibrary
             if (UISystem.InputSystem.BackPressed(Controller) ||
                 UISystem.InputSystem.BPressed(Controller))
             {
-                UISystem.SoundSystem.PlaySound(0);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                 FadeTimer = 1.0f;
                 FadingOut = true;
                 ExitMessage = UIMessages.ExitToTitleRequested;
@@ -547,11 +547,11 @@ namespace UILibrary
                 // Confirming a locked trial model only plays a sound and keeps the screen open.
                 if (Guide.IsTrialMode && SelectedPlaneModelButton != (int)Options_PlaneModels.Bonanza && SelectedPlaneModelButton != (int)Options_PlaneModels.Stuka)
                 {
-                    UISystem.SoundSystem.PlaySound(6);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.BadBeeps);
                 }
                 else
                 {
-                    UISystem.SoundSystem.PlaySound(0);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                     FadeTimer = 1.0f;
                     FadingOut = true;
                     ExitMessage = UIMessages.WizardPlaneSelectionFinished;

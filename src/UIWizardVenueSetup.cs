@@ -507,14 +507,14 @@ namespace UILibrary
                 if ((int)SelectedRow < 1)
                 {
                     SelectedRow = (SelectedRows)((int)SelectedRow + 1);
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                 }
                 else
                 {
                     // wrap
                     SelectedRow = SelectedRows.Location;
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                 }
             }
@@ -524,14 +524,14 @@ namespace UILibrary
                 if ((int)SelectedRow > 0)
                 {
                     SelectedRow = (SelectedRows)((int)SelectedRow - 1);
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                 }
                 else
                 {
                     // wrap
                     SelectedRow = SelectedRows.Difficulty;
-                    UISystem.SoundSystem.PlaySound(1);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                     ThumbstickTimer = 0.25f;
                 }
             }
@@ -547,7 +547,7 @@ namespace UILibrary
                     if (SelectedDifficultyNumber < MaxDifficulty - 1)
                     {
                         SelectedDifficultyNumber++;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardLocationLevelChanged, SelectedDifficultyNumber, 0);
                     }
@@ -555,7 +555,7 @@ namespace UILibrary
                     {
                         // wrap
                         SelectedDifficultyNumber = 0;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardLocationLevelChanged, SelectedDifficultyNumber, 0);
                     }
@@ -566,7 +566,7 @@ namespace UILibrary
                     if (SelectedLocationNumber < MaxLocations - 1)
                     {
                         SelectedLocationNumber++;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardLocationChanged, SelectedLocationNumber, 0);
                     }
@@ -574,7 +574,7 @@ namespace UILibrary
                     {
                         // wrap
                         SelectedLocationNumber = 0;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardLocationChanged, SelectedLocationNumber, 0);
                     }
@@ -589,7 +589,7 @@ namespace UILibrary
                     if (SelectedDifficultyNumber > 0)
                     {
                         SelectedDifficultyNumber--;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardLocationLevelChanged, SelectedDifficultyNumber, 0);
                     }
@@ -597,7 +597,7 @@ namespace UILibrary
                     {
                         // wrap
                         SelectedDifficultyNumber = MaxDifficulty - 1;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardLocationLevelChanged, SelectedDifficultyNumber, 0);
                     }
@@ -608,7 +608,7 @@ namespace UILibrary
                     if (SelectedLocationNumber > 0)
                     {
                         SelectedLocationNumber--;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardLocationChanged, SelectedLocationNumber, 0);
                     }
@@ -616,7 +616,7 @@ namespace UILibrary
                     {
                         // wrap
                         SelectedLocationNumber = MaxLocations - 1;
-                        UISystem.SoundSystem.PlaySound(1);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.Blip);
                         ThumbstickTimer = 0.25f;
                         Callback(GUID, UIMessages.WizardLocationChanged, SelectedLocationNumber, 0);
                     }
@@ -693,7 +693,7 @@ namespace UILibrary
                 // cancel out of this window
                 if (SetupMode != VenueSetupMode.RaceEnd)
                 {
-                    UISystem.SoundSystem.PlaySound(0);
+                    UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
                     FadeTimer = 1.0f;
                     FadingOut = true;
                     ExitMessage = UIMessages.WizardVenueSelectionFinished;
@@ -715,7 +715,7 @@ namespace UILibrary
                     }
                     if (doMB == true)
                     {
-                        UISystem.SoundSystem.PlaySound(6);
+                        UISystem.SoundSystem.PlaySound((int)Sounds.BadBeeps);
                         UIMessageBox mb = new UIMessageBox("Trial Mode", "You must select a mode and an airfield that is unlocked.", "", "Cancel", DefaultMessageBoxHandler);
                         UISystem.Windows.Push(mb);
                         return true;
@@ -735,7 +735,7 @@ namespace UILibrary
                 // must follow that enum, counting up from FreeFlight, just as the icon loops do.
                 UISystem.LocationType = (Options_GameType)SelectedLocationNumber;
 
-                UISystem.SoundSystem.PlaySound(0);
+                UISystem.SoundSystem.PlaySound((int)Sounds.ButtonClick);
 
                 // Hosting only sends the request and waits. UIWizardVenueSetup.Command is static,
                 // so the host code reports the outcome by setting it, and that is read at the top
