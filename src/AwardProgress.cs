@@ -141,7 +141,7 @@ namespace UILibrary
                 // WellPosition is computed but not used in any draw call here.
                 WellPosition.X = IconPosition.X - 4.0f;
                 WellPosition.Y = IconPosition.Y - 4.0f;
-                UISystem.DrawBatch.Draw( AwardImages[(int)CurrentAward.Number], IconPosition, DrawColor);
+                UISystem.DrawBatch.Draw( AwardImages[CurrentAward.Number], IconPosition, DrawColor);
             }
 
             if ((State == AwardState.Growing) || (State == AwardState.Showing) || (State == AwardState.FadingText) || (State == AwardState.Shrinking))
@@ -164,7 +164,7 @@ namespace UILibrary
                 UISystem.DrawBatch.Draw(BoxRight, RightPosition, DrawColor);
                 WellPosition.X = IconPosition.X - 4.0f;
                 WellPosition.Y = IconPosition.Y - 4.0f;
-                UISystem.DrawBatch.Draw( AwardImages[(int)CurrentAward.Number], IconPosition, DrawColor);
+                UISystem.DrawBatch.Draw( AwardImages[CurrentAward.Number], IconPosition, DrawColor);
                 // Text appears only once the box has finished growing and stays through its fade.
                 if ((State == AwardState.Showing) || (State == AwardState.FadingText))
                 {
@@ -209,15 +209,15 @@ namespace UILibrary
                     Line2 = 0;
                     // A progress value equal to Required shows the completed message; any other
                     // value, even above Required, shows "Progress X of Y".
-                    if (CurrentAward.Progress != AwardData[(int)CurrentAward.Number].Required)
+                    if (CurrentAward.Progress != AwardData[CurrentAward.Number].Required)
                     {
-                        CurrentAward.Line1 = CurrentAward.PlayerName + ": " + AwardData[(int)CurrentAward.Number].Name;
-                        CurrentAward.Line2 = "Progress " + CurrentAward.Progress.ToString() + " of " + AwardData[(int)CurrentAward.Number].Required.ToString() + " " + AwardData[(int)CurrentAward.Number].Description2;
+                        CurrentAward.Line1 = CurrentAward.PlayerName + ": " + AwardData[CurrentAward.Number].Name;
+                        CurrentAward.Line2 = "Progress " + CurrentAward.Progress.ToString() + " of " + AwardData[CurrentAward.Number].Required.ToString() + " " + AwardData[CurrentAward.Number].Description2;
                     }
                     else
                     {
                         CurrentAward.Line1 = CurrentAward.PlayerName + " Achieved the";
-                        CurrentAward.Line2 = AwardData[(int)CurrentAward.Number].Name + " Award!";
+                        CurrentAward.Line2 = AwardData[CurrentAward.Number].Name + " Award!";
                         // Got marks the award as completed, so the AwardGot sound plays once the
                         // box has fully grown.
                         CurrentAward.Got = true;
@@ -244,7 +244,7 @@ namespace UILibrary
             {
                 // At double speed the fade takes about 0.5 seconds; for example TimePassed 0.1
                 // gives alpha 0.2, then 51 as a byte.
-                AlphaAmount += (float)TimePassed * 2.0f;
+                AlphaAmount += TimePassed * 2.0f;
                 DrawColor.A = (byte)(AlphaAmount * 255.0f);
                 if (AlphaAmount >= 1.0f)
                 {
@@ -258,7 +258,7 @@ namespace UILibrary
             // Box grows from Icon to length
             if (State == AwardState.WaitingForGrow)
             {
-                WaitTimer -= (float)TimePassed;
+                WaitTimer -= TimePassed;
                 if (WaitTimer <= 0)
                 {
                     State = AwardState.Growing;
@@ -292,14 +292,14 @@ namespace UILibrary
             {
                 if (TextAlphaAmount < 1.0f)
                 {
-                    TextAlphaAmount += (float)TimePassed * 2;
+                    TextAlphaAmount += TimePassed * 2;
                     DrawTextColor.A = (byte)(TextAlphaAmount * 255.0f);
                     if (TextAlphaAmount >= 1.0f)
                     {
                         DrawTextColor.A = 255;
                     }
                 }
-                WaitTimer -= (float)TimePassed;
+                WaitTimer -= TimePassed;
                 if (WaitTimer <= 0.0f)
                 {
                     WaitTimer = 0.0f;
@@ -313,7 +313,7 @@ namespace UILibrary
             {
                 if (TextAlphaAmount > 0.0f)
                 {
-                    TextAlphaAmount -= (float)TimePassed * 2;
+                    TextAlphaAmount -= TimePassed * 2;
                     // The last step can leave alpha below zero, and the byte cast of that value is
                     // drawn for that frame.
                     DrawTextColor.A = (byte)(TextAlphaAmount * 255.0f);
@@ -343,7 +343,7 @@ namespace UILibrary
             // waiting for icon to disappear
             if (State == AwardState.WaitingForDisappear)
             {
-                WaitTimer -= (float)TimePassed;
+                WaitTimer -= TimePassed;
                 if (WaitTimer <= 0)
                 {
                     WaitTimer = 0;
@@ -356,7 +356,7 @@ namespace UILibrary
             {
                 // Draw shows the icon-only layout while AlphaAmount falls from about 1 to 0;
                 // reaching Done lets the next Update take the next queued award.
-                AlphaAmount -= (float)TimePassed * 2.0f;
+                AlphaAmount -= TimePassed * 2.0f;
                 DrawColor.A = (byte)(AlphaAmount * 255.0f);
                 if (AlphaAmount <= 0.0f)
                 {

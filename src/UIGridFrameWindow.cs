@@ -33,7 +33,6 @@ namespace UILibrary
         public Int32 MoveToY = -1; //Target Y location, -1 if none
         public Int32 MoveSpeed = 2; //How quickly to move in X
 
-        private Vector2 v;
         private Int32 CellSize = 0; //How big each indivdual grid is (1/4 the grid width)
 
         public UITextLabel Caption = null; //If there is a text string to draw on top

@@ -15,7 +15,6 @@ namespace UILibrary
         Rectangle SourceRectangle;
         Rectangle ClippedRectangle;
         Rectangle DestinationRectangle;
-        Vector2 v;
         public Color DrawColor = Color.White;
         Vector2 Origin = Vector2.Zero;
 
@@ -143,15 +142,13 @@ namespace UILibrary
 
             if (PictureBuffer != null && Visible)
             {
-                v.X = X + ParentX;
-                v.Y = Y + ParentY;
-                DestinationRectangle.X = (int)v.X;
-                DestinationRectangle.Y = (int)v.Y;
+                DestinationRectangle.X = X + ParentX;
+                DestinationRectangle.Y = Y + ParentY;
                 // The destination uses the clipped size, but the full SourceRectangle is passed,
                 // so the whole picture is drawn squeezed into the clipped area. A zero-sized clip
                 // skips the draw.
-                DestinationRectangle.Width = (int)(float)ClippedRectangle.Width;
-                DestinationRectangle.Height = (int)(float)ClippedRectangle.Height;
+                DestinationRectangle.Width = ClippedRectangle.Width;
+                DestinationRectangle.Height = ClippedRectangle.Height;
                 if (ClippedRectangle.Width != 0 && ClippedRectangle.Height != 0)
                     Batch.Draw(PictureBuffer, DestinationRectangle, SourceRectangle, DrawColor, 0.0f, Origin, SpriteEffects.None, 0.0f);
             }

@@ -355,7 +355,7 @@ namespace UILibrary
         /// <returns></returns>
         public static int GetFontHeight(int WhichFont)
         {
-            return (int)(FontGlyphs[WhichFont].LineSpacing);
+            return FontGlyphs[WhichFont].LineSpacing;
         }
 
         /// <summary>

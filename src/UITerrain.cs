@@ -72,10 +72,7 @@ namespace UILibrary
 			this.TerrainSystem = new UITerrainSystem();
 			this.TerrainSystem.Load();
 			UITerrain.Shader = new TerrainShader(UISystem.Content.Load<Microsoft.Xna.Framework.Graphics.Effect>("Terrain\\Terrain"));
-			TerrainShader shader = UITerrain.Shader;
-			string paramName = "TerrainMapTexture";
-			Microsoft.Xna.Framework.Graphics.Texture2D paintMap = UISystem.TerrainContent.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("PaintMap1");
-			shader.Effect.Parameters[paramName].SetValue(paintMap);
+			UITerrain.Shader.Effect.Parameters["TerrainMapTexture"].SetValue(UISystem.TerrainContent.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("PaintMap1"));
 			UITerrain.Shader.Effect.Parameters["TerrainGrassTexture"].SetValue(UISystem.Content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Terrain\\cgrass1"));
 			UITerrain.Shader.Effect.Parameters["TerrainRockTexture"].SetValue(UISystem.Content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Terrain\\dirt"));
 			UITerrain.Shader.Effect.Parameters["TerrainSnowTexture"].SetValue(UISystem.Content.Load<Microsoft.Xna.Framework.Graphics.Texture2D>("Terrain\\rock1b"));

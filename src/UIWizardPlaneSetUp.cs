@@ -299,7 +299,6 @@ namespace UILibrary
             int FitPosition = 0;
             int Width = 0;
             int RightSide = 0;
-            int LeftSide = 0;
             int Offset = 0;
 
             FitPosition = 128;

@@ -42,7 +42,7 @@ namespace UILibrary
 
             if (j < 0)
             { //Not Found            
-                Data.Add(new WorldStatData(GamerTag, (float)Score));
+                Data.Add(new WorldStatData(GamerTag, Score));
                 Sort();
                 Changed = true;
             }
