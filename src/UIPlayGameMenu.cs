@@ -354,7 +354,7 @@ namespace UILibrary
                     // The wizard step depends on how the menu was left: back, host (button 2) or
                     // any other choice.
                     if (Canceled) UISystem.StepWizard(1);
-                    else if (SelectedButton == 2) UISystem.StepWizard(5);
+                    else if (SelectedButton == (int)PlayGameModes.HostGame) UISystem.StepWizard(5);
                     else UISystem.StepWizard(3);
 
                     return false;
@@ -510,7 +510,7 @@ namespace UILibrary
                 UISystem.CurrentPlayerData.PlayGameSelection = SelectedButton;
 
                 // Single player needs no online checks.
-                if (SelectedButton == 0)
+                if (SelectedButton == (int)PlayGameModes.SinglePlayer)
                 {
                     FadeTimer = 1;
                     FadingOut = true;
@@ -520,19 +520,19 @@ namespace UILibrary
 
                 if (MultiplayerAllowed())
                 {
-                    if (SelectedButton == 1)
+                    if (SelectedButton == (int)PlayGameModes.QuickMatch)
                     {
                         Command = MultiplayerCommands.TriggerQuickMatch;
                     }
                     // Hosting carries on through the wizard; the fade-out exit picks the step for
                     // button 2.
-                    if (SelectedButton == 2)
+                    if (SelectedButton == (int)PlayGameModes.HostGame)
                     {
                         FadeTimer = 1;
                         FadingOut = true;
                         ExitMessage = UIMessages.None;
                     }
-                    if (SelectedButton == 3)
+                    if (SelectedButton == (int)PlayGameModes.JoinGame)
                     {
                         MultiplayerJoin = new UIMultiplayerJoin(Callback, Controller, Content);
                         State = States.JoinStarted;
