@@ -64,19 +64,19 @@ namespace UILibrary
 
             // Slot index and enum value advance together, so slot n shows plane n in enum order;
             // MaxPlaneModels must not exceed the enum count or the 11-slot arrays.
-            for (int i1 = 0; i1 < MaxPlaneModels; i1++)
+            for (int Slot = 0; Slot < MaxPlaneModels; Slot++)
             {
-                Buttons_PlaneModel[i1] = new UIPictureWindow();
+                Buttons_PlaneModel[Slot] = new UIPictureWindow();
                 // In the trial only Bonanza and Stuka are playable; every other slot loads its
                 // texture from the Locked folder.
                 if (Guide.IsTrialMode && i != Options_PlaneModels.Bonanza && i != Options_PlaneModels.Stuka)
-                    Buttons_PlaneModel[i1].SetUp(225 + (160 * i1), 120, Content.Load<Texture2D>("Wizard\\Step1\\Locked\\" + i.ToString()));
+                    Buttons_PlaneModel[Slot].SetUp(225 + (160 * Slot), 120, Content.Load<Texture2D>("Wizard\\Step1\\Locked\\" + i.ToString()));
                 else
-                    Buttons_PlaneModel[i1].SetUp(225 + (160 * i1), 120, Content.Load<Texture2D>("Wizard\\Step1\\" + i.ToString()));
+                    Buttons_PlaneModel[Slot].SetUp(225 + (160 * Slot), 120, Content.Load<Texture2D>("Wizard\\Step1\\" + i.ToString()));
                 
-                Buttons_PlaneModel[i1].Origin = new Vector2(75, 75.5f);
-                Buttons_PlaneModel[i1].Scale = ButtonScale_PlaneModel[i1];
-                PlaneModel.AddChild(Buttons_PlaneModel[i1]);
+                Buttons_PlaneModel[Slot].Origin = new Vector2(75, 75.5f);
+                Buttons_PlaneModel[Slot].Scale = ButtonScale_PlaneModel[Slot];
+                PlaneModel.AddChild(Buttons_PlaneModel[Slot]);
 
                 i += 1;
             }
@@ -220,14 +220,14 @@ namespace UILibrary
 
             // Plane Models
             Options_PlaneModels i = Options_PlaneModels.A10;
-            for (int i1 = 0; i1 < MaxPlaneModels; i1++)
+            for (int Slot = 0; Slot < MaxPlaneModels; Slot++)
             {
                 // Reloaded each frame so a change in trial status shows without reopening the
                 // screen.
                 if (Guide.IsTrialMode && i != Options_PlaneModels.Bonanza && i != Options_PlaneModels.Stuka)
-                    Buttons_PlaneModel[i1].SetPicture(Content.Load<Texture2D>("Wizard\\Step1\\Locked\\" + i.ToString()));
+                    Buttons_PlaneModel[Slot].SetPicture(Content.Load<Texture2D>("Wizard\\Step1\\Locked\\" + i.ToString()));
                 else
-                    Buttons_PlaneModel[i1].SetPicture(Content.Load<Texture2D>("Wizard\\Step1\\" + i.ToString()));
+                    Buttons_PlaneModel[Slot].SetPicture(Content.Load<Texture2D>("Wizard\\Step1\\" + i.ToString()));
 
                 i += 1;
             }
@@ -244,20 +244,20 @@ namespace UILibrary
             Button1X = ButtonX + (int)(75 * ButtonScale_PlaneModel[0]);
 
             Button2X = ButtonX;
-            for (int i1 = 0; i1 < MaxPlaneModels; i1++)
+            for (int Slot = 0; Slot < MaxPlaneModels; Slot++)
             {
                 // Buttons draw around a centre origin, so each one moves right by half its scaled
                 // width (75 * scale), then by 10 pixels of gap plus the other half.
-                ButtonX = ButtonX + (int)(75 * ButtonScale_PlaneModel[i1]);
-                Buttons_PlaneModel[i1].SetPosition(ButtonX, 85);
+                ButtonX = ButtonX + (int)(75 * ButtonScale_PlaneModel[Slot]);
+                Buttons_PlaneModel[Slot].SetPosition(ButtonX, 85);
 
-                if (i1 == SelectedPlaneModelButton)
+                if (Slot == SelectedPlaneModelButton)
                 {
                     SelectedPlaneModel.SetPosition(ButtonX, 85);
                 }
 
                 Button2X = ButtonX;
-                ButtonX = ButtonX + 10 + (int)(75 * ButtonScale_PlaneModel[i1]);
+                ButtonX = ButtonX + 10 + (int)(75 * ButtonScale_PlaneModel[Slot]);
             }
 
             // Button1X and Button2X are the centres of the first and last buttons. With slot 0 at
@@ -268,17 +268,17 @@ namespace UILibrary
             Offset = CenterX / 2;
 
             ButtonX = 128;
-            for (int i1 = 0; i1 < MaxPlaneModels; i1++)
+            for (int Slot = 0; Slot < MaxPlaneModels; Slot++)
             {
-                ButtonX = ButtonX + (int)(75 * ButtonScale_PlaneModel[i1]);
-                Buttons_PlaneModel[i1].SetPosition(ButtonX + Offset, 88);
+                ButtonX = ButtonX + (int)(75 * ButtonScale_PlaneModel[Slot]);
+                Buttons_PlaneModel[Slot].SetPosition(ButtonX + Offset, 88);
 
-                if (i1 == SelectedPlaneModelButton)
+                if (Slot == SelectedPlaneModelButton)
                 {
                     SelectedPlaneModel.SetPosition(ButtonX + Offset, 88);
                 }
 
-                ButtonX = ButtonX + 10 + (int)(75 * ButtonScale_PlaneModel[i1]);
+                ButtonX = ButtonX + 10 + (int)(75 * ButtonScale_PlaneModel[Slot]);
             }
         }
 
@@ -397,38 +397,38 @@ namespace UILibrary
                 UISystem.TempWizardData.PlaneModel = SelectedPlaneModelButton;
             }
 
-            for (int i1 = 0; i1 < MaxPlaneModels; i1++)
+            for (int Slot = 0; Slot < MaxPlaneModels; Slot++)
             {
-                if (i1 == SelectedPlaneModelButton)
+                if (Slot == SelectedPlaneModelButton)
                 {
-                    if (ButtonScale_PlaneModel[i1] < 1)
+                    if (ButtonScale_PlaneModel[Slot] < 1)
                     {
                         // Scales by 1 per second, so going from 0.75 to 1 takes about a quarter
                         // second.
-                        ButtonScale_PlaneModel[i1] = ButtonScale_PlaneModel[i1] + TimePassed;
-                        if (ButtonScale_PlaneModel[i1] > 1)
-                            ButtonScale_PlaneModel[i1] = 1;
+                        ButtonScale_PlaneModel[Slot] = ButtonScale_PlaneModel[Slot] + TimePassed;
+                        if (ButtonScale_PlaneModel[Slot] > 1)
+                            ButtonScale_PlaneModel[Slot] = 1;
                     }
                 }
                 else
                 {
-                    if (ButtonScale_PlaneModel[i1] > 0.75f)
+                    if (ButtonScale_PlaneModel[Slot] > 0.75f)
                     {
-                        ButtonScale_PlaneModel[i1] = ButtonScale_PlaneModel[i1] - TimePassed;
-                        if (ButtonScale_PlaneModel[i1] < 0.75f)
-                            ButtonScale_PlaneModel[i1] = 0.75f;
+                        ButtonScale_PlaneModel[Slot] = ButtonScale_PlaneModel[Slot] - TimePassed;
+                        if (ButtonScale_PlaneModel[Slot] < 0.75f)
+                            ButtonScale_PlaneModel[Slot] = 0.75f;
                     }
                 }
 
-                Buttons_PlaneModel[i1].Scale = ButtonScale_PlaneModel[i1];
-                Buttons_PlaneModel[i1].ScaleX = ButtonScale_PlaneModel[i1];
-                Buttons_PlaneModel[i1].ScaleY = ButtonScale_PlaneModel[i1];
+                Buttons_PlaneModel[Slot].Scale = ButtonScale_PlaneModel[Slot];
+                Buttons_PlaneModel[Slot].ScaleX = ButtonScale_PlaneModel[Slot];
+                Buttons_PlaneModel[Slot].ScaleY = ButtonScale_PlaneModel[Slot];
 
-                if (i1 == SelectedPlaneModelButton)
+                if (Slot == SelectedPlaneModelButton)
                 {
-                    SelectedPlaneModel.Scale = ButtonScale_PlaneModel[i1];
-                    SelectedPlaneModel.ScaleX = ButtonScale_PlaneModel[i1];
-                    SelectedPlaneModel.ScaleY = ButtonScale_PlaneModel[i1];
+                    SelectedPlaneModel.Scale = ButtonScale_PlaneModel[Slot];
+                    SelectedPlaneModel.ScaleX = ButtonScale_PlaneModel[Slot];
+                    SelectedPlaneModel.ScaleY = ButtonScale_PlaneModel[Slot];
                 }
             }
 

@@ -144,19 +144,19 @@ namespace UILibrary
 			Background.AddChild(BButton);
 
 			// Correct the height to display all of the message lines
-			int FontHeight = 65 + (UISystem.GetFontHeight(1) * MessageWindow.GetNumberOfTextLines()) + 20;
+			int BoxHeight = 65 + (UISystem.GetFontHeight(1) * MessageWindow.GetNumberOfTextLines()) + 20;
 
 			// Add the button height only if there are buttons
-			if (AButton.HasCaption() || BButton.HasCaption()) FontHeight += 45;
+			if (AButton.HasCaption() || BButton.HasCaption()) BoxHeight += 45;
 
 			X = 0;
 			// Centres the resized box vertically in the 720-pixel screen.
-			Y = (720 - FontHeight) / 2;
+			Y = (720 - BoxHeight) / 2;
 
 			// Re-create the background with a new individual height
-			Background.CreateNoTitle(X, Y, Width, FontHeight, @"MessageBoxes\Grid");
+			Background.CreateNoTitle(X, Y, Width, BoxHeight, @"MessageBoxes\Grid");
 
-			AButton.SetUp(220, FontHeight - 45, @"MessageBoxes\Button32A");
+			AButton.SetUp(220, BoxHeight - 45, @"MessageBoxes\Button32A");
 			AButton.SetCaption(ButtonAText, UIPictureWindow.CaptionTypes.Right,
 				1, Color.LightYellow);
 

@@ -141,7 +141,7 @@ namespace UILibrary
 			// XPos is the left edge plus half the first button's width, for example 128 + 75 = 203
 			// at scale 1.0.
 			int XPos = Start + (int)(75.05 * ButtonScale[0]);
-			int Visible = Start;
+			int RightSide = Start;
 
 			for (int i = 0; i < (int)Options.Exit + 1; i++)
 			{
@@ -155,13 +155,13 @@ namespace UILibrary
 					Selected.SetPosition(Start, 85);
 				}
 
-				Visible = Start;
+				RightSide = Start;
 				Start += 10 + (int)(75.05 * ButtonScale[i]);
 			}
 
 			// The first pass only measures where the last centre lands; Divide is the shift that
 			// centres the whole row on the 1280-pixel screen.
-			int Divide = (1280 - Visible - XPos) / 2;
+			int Divide = (1280 - RightSide - XPos) / 2;
 
 			Start = 128;
 
@@ -174,7 +174,7 @@ namespace UILibrary
 				{
 					Selected.SetPosition(Start + Divide, 85);
 				}
-				Visible = Start;
+				RightSide = Start;
 				Start += 10 + (int)(75.05 * ButtonScale[i]);
 			}
 		}

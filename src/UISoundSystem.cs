@@ -279,8 +279,8 @@ namespace UILibrary
         public void SetVolume(string Category, float Amount)
         {
             // The category name must exist in the XACT project.
-            AudioCategory cue = engine.GetCategory(Category);
-            cue.SetVolume(Amount);
+            AudioCategory VolumeCategory = engine.GetCategory(Category);
+            VolumeCategory.SetVolume(Amount);
         }
 
         //Pause a specific sound

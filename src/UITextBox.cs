@@ -136,7 +136,7 @@ namespace UILibrary
             // Consecutive separators produce empty words. These add extra spaces that the
             // collapsing below removes. Empty Text yields one empty word and so one empty line.
             String[] AllWords = Text.Split(new char[] { ' ', '\n' }); //get all of the words from the text
-            String BuildingWord = "", BuildingLine = "";
+            String CandidateLine = "", BuildingLine = "";
             Boolean DoInner = false;
             Int32 i = 0;
 
@@ -144,16 +144,16 @@ namespace UILibrary
             while (!DoOuter)
             { 
                 DoInner = false;
-                BuildingWord = "";
+                CandidateLine = "";
                 BuildingLine = "";
                 //keep adding words while they fit or until we have a complete line
                 while (!DoInner)
                 { 
-                    // Despite its name, BuildingWord holds the candidate line with the next word
+                    // CandidateLine holds the line being built with the next word
                     // appended. It is what gets measured against TextWidth. The first word of a
                     // line is always taken, so a word wider than the box gets a line of its own.
-                    BuildingWord = BuildingWord + AllWords[i] + " ";
-                    if (UISystem.GetTextLength(TextFont, BuildingWord) < TextWidth || BuildingLine == "")
+                    CandidateLine = CandidateLine + AllWords[i] + " ";
+                    if (UISystem.GetTextLength(TextFont, CandidateLine) < TextWidth || BuildingLine == "")
                     { 
                         BuildingLine = BuildingLine + AllWords[i] + " ";
                         i++;

@@ -36,7 +36,7 @@ namespace UILibrary
 		/// </summary>
 		public Microsoft.Xna.Framework.Graphics.Texture2D Buffer;
 
-		private Microsoft.Xna.Framework.Vector4 Color1 = Microsoft.Xna.Framework.Vector4.Zero;
+		private Microsoft.Xna.Framework.Vector4 NormalColorVector = Microsoft.Xna.Framework.Vector4.Zero;
 
 		private Microsoft.Xna.Framework.Vector2 TempV2;
 
@@ -61,7 +61,7 @@ namespace UILibrary
 			this.Text = Caption;
 			this.TextFont = CaptionFont;
 			this.NormalColor = DisplayColor;
-			this.Color1 = this.NormalColor.ToVector4();
+			this.NormalColorVector = this.NormalColor.ToVector4();
 			this.RenderTextItem();
 			this.Compute();
 		}

@@ -60,7 +60,7 @@ public class UITimedMessageBox: UIWindow
         
         // Message window.
         MessageWindow = new UITextBox();
-        int MessageHalf;
+        int BoxHeight;
         // With no title, the text starts at the top of the box instead of below the title row.
         if(Title=="")
             {
@@ -79,29 +79,29 @@ public class UITimedMessageBox: UIWindow
         Background.AddChild(MessageWindow);
         
         // Position the overall message box.
-        MessageHalf=65 + UISystem.GetFontHeight(1)*MessageWindow.GetNumberOfTextLines() + 20;
+        BoxHeight=65 + UISystem.GetFontHeight(1)*MessageWindow.GetNumberOfTextLines() + 20;
         if(Title == "")
             {
             TitleWindow.SetVisible(false);
-            MessageHalf-= 65;
+            BoxHeight-= 65;
             }        
         // For an unknown Position value, the full-size 1280x400 layout made at the top is kept.
         if(Position == TimedMessagePosition.Middle)
             {            
             X=0;
-            y=(720 - MessageHalf)/2;
-            Background.CreateNoTitle(X, y, w, MessageHalf, "MessageBoxes\\Grid");
+            y=(720 - BoxHeight)/2;
+            Background.CreateNoTitle(X, y, w, BoxHeight, "MessageBoxes\\Grid");
             }
         else if(Position == TimedMessagePosition.Top)
             {
-            Background.CreateNoTitle(0, 72, w, MessageHalf, "MessageBoxes\\Grid");
+            Background.CreateNoTitle(0, 72, w, BoxHeight, "MessageBoxes\\Grid");
             }
         else if(Position == TimedMessagePosition.Bottom)
             {
             X=0;
             // The bottom edge is pinned at y=650, so the box grows upward as more lines are added.
-            y=650 - MessageHalf;
-            Background.CreateNoTitle(X, y, w, MessageHalf, "MessageBoxes\\Grid");
+            y=650 - BoxHeight;
+            Background.CreateNoTitle(X, y, w, BoxHeight, "MessageBoxes\\Grid");
             }
         }
 

@@ -128,8 +128,8 @@ namespace UILibrary
         /// </summary>
         private void UpdateButtonPositions()
         {
-            int Position, RightSide, LeftSide, i;
-            int HeightBottom;
+            int Position, Width, RightSide, i;
+            int Offset;
             if(Guide.IsTrialMode == false)
             {
                 Buttons[2].SetPicture(Content.Load<Texture2D>("TitleScreen\\Big\\Ranks"));
@@ -139,9 +139,9 @@ namespace UILibrary
 
             // Right edge allowance taken from the first button's half-width; with scale 1.0 this
             // is 128 + 106 = 234.
-            RightSide = Position + (int)(106.0f * ButtonScale[0]);
+            Width = Position + (int)(106.0f * ButtonScale[0]);
 
-            LeftSide = Position;
+            RightSide = Position;
             for (i = 0; i < 6; i++)
             {
                 // Advance by this button's half-width to reach its centre, then by the same
@@ -156,26 +156,26 @@ namespace UILibrary
 
                 // After the loop this holds the centre of the last button, used as the row's far
                 // extent.
-                LeftSide = Position;
+                RightSide = Position;
                 Position += 10 + (int)(106.0f * ButtonScale[i]);
             }
 
             // Offset that centres the row; first pass places and measures, second pass repeats the
             // layout with this offset added.
-            HeightBottom = (1280 - (LeftSide) - RightSide) / 2;
+            Offset = (1280 - (RightSide) - Width) / 2;
 
             Position = 128;
             for (i = 0; i < 6; i++)
             {
                 Position += (int)(106.0f * ButtonScale[i]);
 
-                Buttons[i].SetPosition(Position + HeightBottom, 720 / 6);
+                Buttons[i].SetPosition(Position + Offset, 720 / 6);
                 if (i == SelectedButton)
                 {
-                    Selected.SetPosition(Position + HeightBottom, 720 / 6);
+                    Selected.SetPosition(Position + Offset, 720 / 6);
                 }
 
-                LeftSide = Position;
+                RightSide = Position;
                 Position += 10 + (int)(106.0f * ButtonScale[i]);
             }
         }

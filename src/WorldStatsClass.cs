@@ -252,15 +252,15 @@ namespace UILibrary
                 StorageContainer MyContainer = MyDevice.OpenContainer("RC Airplane Challenge");
                 string FileName = Path.Combine(MyContainer.Path, FinalName);
 
-                bool Data = System.IO.File.Exists(FileName);
+                bool Exists = System.IO.File.Exists(FileName);
 
-                if (Data == false)
+                if (Exists == false)
                 {
                     UISystem.ErrorMessage = "Load Global Data: Could not find " + FileName;
                 }
                 MyContainer.Dispose();
 
-                return Data;
+                return Exists;
             }
             catch (Exception e)
             {
