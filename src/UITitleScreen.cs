@@ -137,7 +137,7 @@ namespace UILibrary
 
             Position = 128;
 
-            // Right edge allowance taken from the first button's half-width; with scale 1.0 this
+            // Width: the left margin plus the first button's half-width; with scale 1.0 this
             // is 128 + 106 = 234.
             Width = Position + (int)(106.0f * ButtonScale[0]);
 
